@@ -1,0 +1,9 @@
+namespace GarvaTra.Core.Models.GarvaTraAPIResponses
+{
+    /// <summary>
+    /// Empty because the client only needs the call to succeed.
+    /// </summary>
+    public class RegisterDriverResponse
+    {
+    }
+}

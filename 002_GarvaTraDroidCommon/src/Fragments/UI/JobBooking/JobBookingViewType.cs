@@ -1,0 +1,12 @@
+/*
+ * Selects the booking form variant: operator, passenger, or card setup alone.
+ */
+namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
+{
+    public enum JobBookingViewType
+    {
+        Operator,
+        Passenger,
+        CardSetupOnly
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using Android.App;
+using Android.OS;
+using Android.Content.PM;
+using Android.Views;
+using Android.Widget;
+using Android.Content;
+using GarvaTra.Droid.CustomerApp.Bases;
+using GarvaTra.Core.Models;
+using GarvaTra.Core.Services;
+using TinyIoC;
+using RegisterBindingModel = GarvaTra.Core.Models.AccountBindingModels.RegisterBindingModel;
+
+namespace GarvaTra.Droid.CustomerApp
+{
+	[Activity(Label = "EditProfile", Theme="@style/OrangeActionBarTheme")]
+	public class EditProfile : ActionBarActivityBase
+	{
+		RemoteAuthService ras;
+		protected override void OnCreate(Bundle bundle)
+		{
+			base.OnCreate(bundle);
+
+			RequestedOrientation = ScreenOrientation.Portrait;
+			SetContentView (Resource.Layout.EditProfileFormLayout);
+
+			this.Window.SetSoftInputMode (SoftInput.StateAlwaysHidden);
+
+			ras = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
+
+			// The continuation runs on a thread-pool thread, so PutRegDetailsInForm marshals the
+			// field writes back to the UI thread. task.Result rethrows if the profile request
+			// failed.
+			ras.GetProfile().ContinueWith(task => {
+				var registerBindingModel = task.Result;
+				PutRegDetailsInForm(registerBindingModel);
+			});
+
+			var submitButton = FindViewById<Button>(Resource.Id.submitEditProfileButton);
+			submitButton.Click += (sender, e) => {
+				var registerBindingModel = GetRegDetailsFromForm(); 
+
+				ras.UpdateProfile(registerBindingModel).ContinueWith (task => {
+					// Toast and Finish must run on the UI thread, and the continuation does not.
+					// The screen closes with "Profile Updated" whatever the task's outcome,
+					// because its result is never checked.
+					RunOnUiThread(() => {
+						Toast.MakeText(this, "Profile Updated", ToastLength.Long).Show();
+						this.Finish();
+					});
+				});
+			};
+
+			GetCommission();
+		}
+
+		/// <summary>
+		/// async void, so nothing awaits this and OnCreate returns before the balance arrives. An
+		/// exception from GetAccountBalances is not observed by the caller.
+		/// </summary>
+		async void GetCommission()
+		{
+			var commission = FindViewById<TextView>(Resource.Id.driverCommissionEarnt);
+
+			var balance = new GarvaTraAPIResponses.AccountBalances();
+			balance = await TinyIoCContainer.Current.Resolve<DriverService>().GetAccountBalances();
+			RunOnUiThread (() => {
+				// "C" formats with the device's current culture, so the currency symbol and
+				// separators follow the phone's locale.
+				commission.Text = balance.TotalCash.ToString("C") + " commission earned";
+			});
+		}
+
+
+		private void PutRegDetailsInForm(RegisterBindingModel model)
+		{
+			RunOnUiThread (() => {
+				var registerBindingModel = new RegisterBindingModel() ;
+				FindViewById<EditText> (Resource.Id.fullNameText).Text = model.Name;
+				FindViewById<EditText> (Resource.Id.streetText).Text = model.HomeStreet;
+				FindViewById<EditText> (Resource.Id.townText).Text = model.HomeTown;
+				FindViewById<EditText> (Resource.Id.zipText).Text = model.HomePostcode;
+				FindViewById<EditText> (Resource.Id.mobileNumberText).Text = model.MobileNumber;
+				}
+			);
+		}
+
+		/// <summary>
+		/// Reads the five profile fields straight from the form with no checks, so blank fields are
+		/// sent as they are.
+		/// </summary>
+		private RegisterBindingModel GetRegDetailsFromForm()
+		{
+			var fullName = FindViewById<EditText> (Resource.Id.fullNameText);
+			var street = FindViewById<EditText> (Resource.Id.streetText);
+			var town = FindViewById<EditText> (Resource.Id.townText);
+			var postcode = FindViewById<EditText> (Resource.Id.zipText);
+			var mobileNumber = FindViewById<EditText> (Resource.Id.mobileNumberText);
+
+
+			var driverDetailsObject = new RegisterBindingModel ();
+
+			driverDetailsObject.Name = fullName.Text;
+			driverDetailsObject.MobileNumber = mobileNumber.Text;
+			driverDetailsObject.HomeStreet = street.Text;
+			driverDetailsObject.HomeTown = town.Text;
+			driverDetailsObject.HomePostcode = postcode.Text;
+
+
+			return driverDetailsObject;
+		}
+	}
+}
