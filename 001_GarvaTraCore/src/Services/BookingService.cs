@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using GarvaTra.Core.Models;
 using GarvaTra.Core.Persistence.Model;
 using GarvaTra.Core.Persistence;
-using GarvaTra.Core.Shared.Helpers;
 using GarvaTra.Core.Models.GarvaTraAPIResponses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

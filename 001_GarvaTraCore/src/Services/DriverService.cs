@@ -111,10 +111,9 @@ namespace GarvaTra.Core.Services
 
         public async Task<bool> ToggleDuty()
         {
-                // Declared dynamic so IsAvailableForWork is resolved at run time through
-                // Microsoft.CSharp; if the returned value has no such member, the binder throws
-                // when it is read.
-                dynamic updatedDuty = await urlService.LoadUrlAsync<bool, bool>(
+                // The reply is an object such as {"IsAvailableForWork":true}, read as an
+                // ExpandoObject so IsAvailableForWork is resolved at run time.
+                dynamic updatedDuty = await urlService.LoadUrlAsync<bool, System.Dynamic.ExpandoObject>(
                 "https://system2.dispatch.example//api/cabgoapi/ToggleDriverDuty", true);
 
                 if (DutyChanged != null)

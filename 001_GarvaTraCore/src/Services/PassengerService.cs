@@ -5,7 +5,6 @@ using GarvaTra.Core.Models.GarvaTraAPIResponses;
 
 using GarvaTra.Core.Models;
 using GarvaTra.Core.Models.Enums;
-using GarvaTra.Core.Services.Abstract;
 
 namespace GarvaTra.Core.Services
 {

@@ -1,7 +1,7 @@
 using GarvaTra.Core.Constants;
 using GarvaTra.Core.Extensions;
 using GarvaTra.Core.Models;
-using GarvaTra.Core.Models.AccountBindingModels;
+using static GarvaTra.Core.Models.AccountBindingModels;
 using GarvaTra.Core.Models.GarvaTraAPIResponses;
 using Newtonsoft.Json;
 using System;

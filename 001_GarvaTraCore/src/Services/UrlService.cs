@@ -39,7 +39,7 @@ namespace GarvaTra.Core.Services
         /// Always POSTs the data as JSON; a null result happens only after a 401 that was passed to
         /// AuthenticationError.
         /// </summary>
-        public async Task<Tout> LoadUrlAsync<Tin, Tout>(string url, Tin data, bool isAuthenticated)
+        public async Task<Tout> LoadUrlAsync<Tin, Tout>(string url, Tin data = default(Tin), bool isAuthenticated = true)
         {
             var result = await LoadUrlAsync("POST", url, SerializeObject(data), isAuthenticated);
 
@@ -52,7 +52,7 @@ namespace GarvaTra.Core.Services
             return default(Tout);
         }
 
-        public async Task<Tout> LoadUrlAsync<Tout>(string url, bool isAuthenticated)
+        public async Task<Tout> LoadUrlAsync<Tout>(string url, bool isAuthenticated = true)
         {
             var result = await LoadUrlAsync("GET", url, string.Empty, isAuthenticated);
 
