@@ -14,6 +14,7 @@ namespace GarvaTra.Droid.Common.Services
     using Android.Preferences;
     using GarvaTra.Core.Models;
     using GarvaTra.Core.Services;
+    using Location = Android.Locations.Location;
 
     public class GarvaTraPreferencesService : ISettingsService
     {

@@ -19,6 +19,7 @@ using GarvaTra.Core.Services;
 using GarvaTra.Core.Models;
 using GarvaTra.Droid.Common.Lib.Progress;
 using GarvaTra.Droid.Common.Utils;
+using Location = Android.Locations.Location;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.Address
 {

@@ -15,7 +15,6 @@ using GarvaTra.Core.Models.GarvaTraAPIResponses.Enums;
 using GarvaTra.Core.Services;
 using Android.Support.V7.App;
 using Android.Content;
-using GarvaTra.Core.Models.GarvaTraAPIRequests;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 {
@@ -190,8 +189,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 
 			// The driver actions appear only for a plain booking view whose status is not
 			// completed, left premises or passenger on board.
-			var isActionable = !IsCancellation && !IsConfirmation && !IsAlert && Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.Completed &&
-				          Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.LeftPremises &&
+			var isActionable = !IsCancellation && !IsConfirmation && !IsAlert && Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.Complete &&
 				                         Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.PassengerOnBoard;
 			
 			view.FindViewById<LinearLayout> (Resource.Id.currentjob_action_panel).Visibility = isActionable ? ViewStates.Visible : ViewStates.Gone;

@@ -11,7 +11,6 @@ using GarvaTra.Droid.Common.CustomViews;
 using Android.Support.V4.Widget;
 using GarvaTra.Droid.Common.Lib;
 using GarvaTra.Core.Models;
-using GarvaTra.Core.Models.Converters;
 using Android.Support.V4.App;
 using Newtonsoft.Json;
 

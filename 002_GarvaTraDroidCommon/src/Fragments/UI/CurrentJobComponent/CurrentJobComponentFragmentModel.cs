@@ -1,8 +1,4 @@
-using GarvaTra.Core.Models.Converters;
 using GarvaTra.Droid.Common.Fragments.UI.BookingSummary;
-using GarvaTra.Droid.Common.Fragments.UI.Cars;
-using GarvaTra.Droid.Common.Fragments.UI.FareEstimation;
-using GarvaTra.Droid.Common.Fragments.UI.JobBookingDestinations;
 using GarvaTra.Core.Services;
 using Newtonsoft.Json;
 using System;

@@ -6,6 +6,7 @@ using GarvaTra.Core.Models;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobWaypoints
 {
+    using Address = GarvaTra.Core.Models.Address;
     public class CurrentJobWaypointsModel
     {
         public List<Address> Items { get; set; }

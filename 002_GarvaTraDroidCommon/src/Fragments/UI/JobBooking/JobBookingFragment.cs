@@ -682,7 +682,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
             passengerService.AvailablePaymentTypes().ContinueWith(task =>
             {
                 var availablePaymentTypes = task.Result;
-                Model.HasPaymentCard = availablePaymentTypes.Contains(PaymentType.CreditCard);
+                Model.HasPaymentCard = availablePaymentTypes.Contains(PaymentType.Card);
 
                 // The continuation may run off the UI thread; InitUI marshals the adapter and
                 // title onto the UI thread, but SetupPagerViews itself touches the pager directly.

@@ -11,12 +11,10 @@ using Button = Android.Widget.Button;
 
 using Color = Android.Graphics.Color;
 
-using GarvaTra.Core.Enums;
 using GarvaTra.Droid.Common.Adapters;
 using System.Linq;
 using System.Collections.Generic;
 using GarvaTra.Droid.Common.Utils;
-using GarvaTra.Droid.Common.Interfaces;
 using Android.Views;
 using GarvaTra.Core.Services;
 using System.Threading.Tasks;

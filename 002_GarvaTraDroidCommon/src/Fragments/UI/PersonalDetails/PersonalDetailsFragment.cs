@@ -9,10 +9,8 @@ using RelativeLayout = Android.Widget.RelativeLayout;
 using ImageView = Android.Widget.ImageView;
 using EditText = Android.Widget.EditText;
 
-using GarvaTra.Core.Enums;
 using GarvaTra.Droid.Common.Adapters;
 using GarvaTra.Droid.Common.Utils;
-using GarvaTra.Droid.Common.Interfaces;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.PersonalDetails
 {
