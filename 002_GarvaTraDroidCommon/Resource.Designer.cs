@@ -1114,6 +1114,7 @@ namespace GarvaTra.Droid.Common
             public static int fill = 2131361856;
             public static int fill_horizontal = 2131361857;
             public static int fill_vertical = 2131361849;
+            public static int @fixed = 2131361859;
             public static int home = 2131361797;
             public static int homeAsUp = 2131361819;
             public static int horizontal = 2131361861;

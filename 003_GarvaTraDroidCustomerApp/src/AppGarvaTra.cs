@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Android.Content;
 using Android.Util;
 using System;
-using GarvaTra.Core.Utilities.DependencyServices;
 using GarvaTra.Droid.Common.Services;
 using GarvaTra.Droid.CustomerApp.Services.LocalBound;
 using TinyIoC;

@@ -12,7 +12,6 @@ using Android.Widget;
 using Newtonsoft.Json;
 using TinyIoC;
 using GarvaTra.Core;
-using GarvaTra.Core.Enums;
 using GarvaTra.Core.Models;
 using GarvaTra.Core.Services;
 using GarvaTra.Droid.Common.Adapters;
@@ -27,6 +26,7 @@ using GarvaTra.Core.Events;
 using GarvaTra.Core.Events.Customer;
 using Android.Content.Res;
 using Android.Locations;
+using Location = Android.Locations.Location;
 
 namespace GarvaTra.Droid.CustomerApp
 {

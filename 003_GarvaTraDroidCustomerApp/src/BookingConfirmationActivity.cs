@@ -8,7 +8,6 @@ using GarvaTra.Droid.Common.Extensions;
 using GarvaTra.Droid.CustomerApp.Bases;
 using Gms = Android.Gms;
 using GarvaTra.Droid.Common.Events;
-using GarvaTra.Core.Services.Interfaces;
 using TinyIoC;
 using GarvaTra.Droid.CustomerApp.Utils;
 using GarvaTra.Core.Services;

@@ -62,7 +62,7 @@ namespace GarvaTra.Droid.CustomerApp
 		{
 			var commission = FindViewById<TextView>(Resource.Id.driverCommissionEarnt);
 
-			var balance = new GarvaTraAPIResponses.AccountBalances();
+			var balance = new Core.Models.GarvaTraAPIResponses.AccountBalances();
 			balance = await TinyIoCContainer.Current.Resolve<DriverService>().GetAccountBalances();
 			RunOnUiThread (() => {
 				// "C" formats with the device's current culture, so the currency symbol and

@@ -8,7 +8,6 @@ using Android.Support.V7.App;
 using Android.Widget;
 using GarvaTra.Core.Events.Customer;
 using GarvaTra.Core.Models;
-using GarvaTra.Droid.Common.Fragments.Generic;
 using GarvaTra.Droid.Common.Fragments.UI.JobBooking;
 using GarvaTra.Droid.CustomerApp.Bases;
 using GarvaTra.Droid.CustomerApp.Fragments;
@@ -28,8 +27,6 @@ using Android.Support.V4.Widget;
 using Android.Support.Design.Widget;
 using Java.Interop;
 using System.Linq;
-using GarvaTra.Droid.CustomerApp.Droid;
-using GarvaTra.Core.Events.Global;
 
 namespace GarvaTra.Droid.CustomerApp
 {
@@ -140,7 +137,7 @@ namespace GarvaTra.Droid.CustomerApp
 		    switch (Model.CurrentFragmentType.Name)
 		    {
 		        case "JobBookingFragment":
-                    OpenJobBookingFragment(JobBookingViewType.NewBooking);
+                    OpenJobBookingFragment(JobBookingViewType.Passenger);
 		            break;
 		        case "BookingsPagerFragment":
                     OpenBookingsPagerFragment();
@@ -313,7 +310,7 @@ namespace GarvaTra.Droid.CustomerApp
 	            var bookingService = TinyIoCContainer.Current.Resolve<BookingService>();
 	            var bookingData = await bookingService.GetPassengerBookingData();
 	            var job = bookingData.RecentJobs.FirstOrDefault(x => x.CabBookingRequest.BookingIdGuid == bookingId);        
-               OpenJobBookingFragment(JobBookingViewType.NewBooking, job);
+               OpenJobBookingFragment(JobBookingViewType.Passenger, job);
                 ProgressBar.Hide(this);
            
         }

@@ -9,6 +9,31 @@ namespace GarvaTra.Droid.CustomerApp {
     /// </summary>
     public partial class Resource {
         
+        public class Drawable {
+            
+            // aapt resource value: 0x7f02015c
+            public const int car_icon_large = 2130837852;
+            
+            // aapt resource value: 0x7f02015d
+            public const int ic_menu_40 = 2130837853;
+            
+            // aapt resource value: 0x7f02015e
+            public const int icon = 2130837854;
+            
+            // aapt resource value: 0x7f02015f
+            public const int icon_notification = 2130837855;
+            
+            // aapt resource value: 0x7f020160
+            public const int status_warning = 2130837856;
+            
+            static Drawable() {
+                Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Drawable() {
+            }
+        }
+        
         public class Id {
             
             // aapt resource value: 0x7f0a0049
@@ -272,8 +297,14 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0149
             public const int btnRegister = 2131362121;
             
+            // aapt resource value: 0x7f0a018f
+            public const int btnRegisterNow = 2131362191;
+            
             // aapt resource value: 0x7f0a00b5
             public const int btnSelectBooking = 2131361973;
+            
+            // aapt resource value: 0x7f0a0190
+            public const int btnSendReason = 2131362192;
             
             // aapt resource value: 0x7f0a00ee
             public const int btnTestFareService = 2131362030;
@@ -283,6 +314,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a00f4
             public const int btn_Credits_BuyMoreCredits = 2131362036;
+            
+            // aapt resource value: 0x7f0a0191
+            public const int buttonClosed = 2131362193;
             
             // aapt resource value: 0x7f0a0056
             public const int buttonPanel = 2131361878;
@@ -319,6 +353,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a0064
             public const int checkbox = 2131361892;
+            
+            // aapt resource value: 0x7f0a0192
+            public const int chkTerms = 2131362194;
             
             // aapt resource value: 0x7f0a015f
             public const int chronometer = 2131362143;
@@ -367,6 +404,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a00e0
             public const int countText = 2131362016;
+            
+            // aapt resource value: 0x7f0a0193
+            public const int currentPasswordText = 2131362195;
             
             // aapt resource value: 0x7f0a0101
             public const int current_job_map_container = 2131362049;
@@ -431,6 +471,9 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a011c
             public const int dateselectionfragment_selecteddate = 2131362076;
             
+            // aapt resource value: 0x7f0a0194
+            public const int ddlReferrals = 2131362196;
+            
             // aapt resource value: 0x7f0a006a
             public const int decor_content_parent = 2131361898;
             
@@ -469,6 +512,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a00a9
             public const int drawer_profile_header_role_textview = 2131361961;
+            
+            // aapt resource value: 0x7f0a0195
+            public const int driverCommissionEarnt = 2131362197;
             
             // aapt resource value: 0x7f0a00b1
             public const int driverName = 2131361969;
@@ -533,6 +579,9 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a002f
             public const int enterAlwaysCollapsed = 2131361839;
             
+            // aapt resource value: 0x7f0a0196
+            public const int etAddress = 2131362198;
+            
             // aapt resource value: 0x7f0a0181
             public const int etConfirmPassword = 2131362177;
             
@@ -554,8 +603,14 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a00a5
             public const int etReason = 2131361957;
             
+            // aapt resource value: 0x7f0a0197
+            public const int etRef = 2131362199;
+            
             // aapt resource value: 0x7f0a0182
             public const int etReferralCode = 2131362178;
+            
+            // aapt resource value: 0x7f0a0198
+            public const int etRegPassword = 2131362200;
             
             // aapt resource value: 0x7f0a017b
             public const int etStreet = 2131362171;
@@ -601,6 +656,12 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a014b
             public const int fragment_container = 2131362123;
+            
+            // aapt resource value: 0x7f0a0199
+            public const int frm_main = 2131362201;
+            
+            // aapt resource value: 0x7f0a019a
+            public const int fullNameText = 2131362202;
             
             // aapt resource value: 0x7f0a0005
             public const int home = 2131361797;
@@ -713,6 +774,9 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0150
             public const int mainlayoutdrawer_headerimage = 2131362128;
             
+            // aapt resource value: 0x7f0a019b
+            public const int mapOne = 2131362203;
+            
             // aapt resource value: 0x7f0a0084
             public const int map_container = 2131361924;
             
@@ -734,6 +798,15 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0042
             public const int mini = 2131361858;
             
+            // aapt resource value: 0x7f0a019c
+            public const int mobileNumberText = 2131362204;
+            
+            // aapt resource value: 0x7f0a019d
+            public const int modalHeader = 2131362205;
+            
+            // aapt resource value: 0x7f0a019e
+            public const int modalMessage = 2131362206;
+            
             // aapt resource value: 0x7f0a0020
             public const int multiply = 2131361824;
             
@@ -742,6 +815,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a018b
             public const int nav_bookings = 2131362187;
+            
+            // aapt resource value: 0x7f0a019f
+            public const int nav_map = 2131362207;
             
             // aapt resource value: 0x7f0a018c
             public const int nav_payment_method = 2131362188;
@@ -760,6 +836,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a002b
             public const int never = 2131361835;
+            
+            // aapt resource value: 0x7f0a01a0
+            public const int newPasswordText = 2131362208;
             
             // aapt resource value: 0x7f0a000c
             public const int none = 2131361804;
@@ -869,6 +948,9 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0139
             public const int profilefragment_progressbar = 2131362105;
             
+            // aapt resource value: 0x7f0a01a1
+            public const int progress_bar = 2131362209;
+            
             // aapt resource value: 0x7f0a0006
             public const int progress_circular = 2131361798;
             
@@ -916,6 +998,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a00b2
             public const int regNumber = 2131361970;
+            
+            // aapt resource value: 0x7f0a01a2
+            public const int repeatNewPasswordText = 2131362210;
             
             // aapt resource value: 0x7f0a003b
             public const int right = 2131361851;
@@ -1031,6 +1116,15 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0141
             public const int streetName = 2131362113;
             
+            // aapt resource value: 0x7f0a01a3
+            public const int streetText = 2131362211;
+            
+            // aapt resource value: 0x7f0a01a4
+            public const int submitChangePasswordButton = 2131362212;
+            
+            // aapt resource value: 0x7f0a01a5
+            public const int submitEditProfileButton = 2131362213;
+            
             // aapt resource value: 0x7f0a0077
             public const int submit_area = 2131361911;
             
@@ -1124,11 +1218,17 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a0152
             public const int toolbar_nav_title = 2131362130;
             
+            // aapt resource value: 0x7f0a01a6
+            public const int toolbar_title = 2131362214;
+            
             // aapt resource value: 0x7f0a003d
             public const int top = 2131361853;
             
             // aapt resource value: 0x7f0a0059
             public const int topPanel = 2131361881;
+            
+            // aapt resource value: 0x7f0a01a7
+            public const int townText = 2131362215;
             
             // aapt resource value: 0x7f0a0047
             public const int triangle = 2131361863;
@@ -1169,6 +1269,15 @@ namespace GarvaTra.Droid.CustomerApp {
             // aapt resource value: 0x7f0a00b0
             public const int txtCommission = 2131361968;
             
+            // aapt resource value: 0x7f0a01a8
+            public const int txtEnterPassword = 2131362216;
+            
+            // aapt resource value: 0x7f0a01a9
+            public const int txtEnterUsername = 2131362217;
+            
+            // aapt resource value: 0x7f0a01aa
+            public const int txtForgotPassword = 2131362218;
+            
             // aapt resource value: 0x7f0a009a
             public const int txtHeader_StandardAlertModal = 2131361946;
             
@@ -1180,6 +1289,27 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a0188
             public const int txtMessage_StandardAlertModalOk = 2131362184;
+            
+            // aapt resource value: 0x7f0a01ab
+            public const int txtName = 2131362219;
+            
+            // aapt resource value: 0x7f0a01ac
+            public const int txtPickUp = 2131362220;
+            
+            // aapt resource value: 0x7f0a01ad
+            public const int txtPlate = 2131362221;
+            
+            // aapt resource value: 0x7f0a01ae
+            public const int txtReasonReason = 2131362222;
+            
+            // aapt resource value: 0x7f0a01af
+            public const int txtTermsAndConditions = 2131362223;
+            
+            // aapt resource value: 0x7f0a01b0
+            public const int txtVehicle = 2131362224;
+            
+            // aapt resource value: 0x7f0a01b1
+            public const int txtVehicleReg = 2131362225;
             
             // aapt resource value: 0x7f0a0048
             public const int underline = 2131361864;
@@ -1207,6 +1337,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f0a002d
             public const int wrap_content = 2131361837;
+            
+            // aapt resource value: 0x7f0a01b2
+            public const int zipText = 2131362226;
             
             static Id() {
                 Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -1254,6 +1387,27 @@ namespace GarvaTra.Droid.CustomerApp {
         }
         
         public class Layout {
+            
+            // aapt resource value: 0x7f030072
+            public const int AppInit = 2130903154;
+            
+            // aapt resource value: 0x7f030073
+            public const int BookingActivity = 2130903155;
+            
+            // aapt resource value: 0x7f030074
+            public const int CancelBookingLayout = 2130903156;
+            
+            // aapt resource value: 0x7f030075
+            public const int ChangePasswordForm = 2130903157;
+            
+            // aapt resource value: 0x7f030076
+            public const int ConfirmationModal = 2130903158;
+            
+            // aapt resource value: 0x7f030077
+            public const int EditProfileFormLayout = 2130903159;
+            
+            // aapt resource value: 0x7f030078
+            public const int RegisterActivity = 2130903160;
             
             // aapt resource value: 0x7f030000
             public const int a_waypointviewholder = 2130903040;
@@ -1332,6 +1486,9 @@ namespace GarvaTra.Droid.CustomerApp {
             
             // aapt resource value: 0x7f030019
             public const int abc_select_dialog_material = 2130903065;
+            
+            // aapt resource value: 0x7f030079
+            public const int activity_main = 2130903161;
             
             // aapt resource value: 0x7f03001a
             public const int ad_expandable_list_item_detail = 2130903066;
@@ -1619,6 +1776,9 @@ namespace GarvaTra.Droid.CustomerApp {
         }
         
         public class Raw {
+            
+            // aapt resource value: 0x7f050003
+            public const int car_horn = 2131034115;
             
             // aapt resource value: 0x7f050000
             public const int chord = 2131034112;

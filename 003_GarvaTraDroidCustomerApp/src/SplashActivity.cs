@@ -2,7 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Util;
-using GarvaTra.Core.Utilities.DependencyServices;
 using GarvaTra.Droid.Common;
 using GarvaTra.Droid.Common.Services;
 

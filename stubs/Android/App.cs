@@ -110,6 +110,9 @@ namespace Android.App
         public void FinishAffinity() => Device.Current.FinishAll();
 
         public void InvalidateOptionsMenu() { }
+
+        /// <summary>The framework fragment manager: a fragment activity's own manager.</summary>
+        public FragmentManager FragmentManager => new FragmentManager(((Android.Support.V4.App.FragmentActivity)this).SupportFragmentManager);
     }
 
     public enum StartCommandResult { Sticky = 1, NotSticky = 2, RedeliverIntent = 3 }
@@ -176,6 +179,7 @@ namespace Android.App
 
         public void SetTitle(string title) => this.title = title;
         public virtual void SetContentView(View view) => contentView = view;
+        public void SetContentView(int layoutResId) => SetContentView(new LayoutInflater(context).Inflate(layoutResId, null));
         public void SetCancelable(bool flag) => Cancelable = flag;
         public void SetCanceledOnTouchOutside(bool cancel) { }
         public bool Cancelable { get; private set; } = true;

@@ -279,7 +279,7 @@ namespace Android.Gms.Maps
         internal override string State => Map?.Describe();
     }
 
-    public class SupportMapFragment : Android.Support.V4.App.Fragment
+    public class MapFragment : Android.App.Fragment
     {
         readonly List<IOnMapReadyCallback> callbacks = new List<IOnMapReadyCallback>();
 
@@ -299,5 +299,9 @@ namespace Android.Gms.Maps
             foreach (var c in callbacks.ToList()) c.OnMapReady(Map);
             callbacks.Clear();
         }
+    }
+
+    public class SupportMapFragment : MapFragment
+    {
     }
 }

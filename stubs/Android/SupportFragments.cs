@@ -197,6 +197,8 @@ namespace Android.Support.V4.App
         {
             this.activity = activity;
             this.parent = parent;
+            // A child manager made later starts where its fragment already is.
+            if (parent != null) hostState = parent.state;
         }
 
         FragmentActivity Host => activity ?? parent.Activity;
@@ -544,6 +546,7 @@ namespace Android.Support.V4.App
         {
             current = current ?? manager.BeginTransaction();
             if (position < fragments.Count) fragments[position] = null;
+            if (obj == primary) primary = null;
             current.Remove((Fragment)obj);
         }
 
@@ -569,5 +572,33 @@ namespace Android.Support.V4.App
         }
 
         public override bool IsViewFromObject(View view, Java.Lang.Object obj) => ((Fragment)obj).View == view;
+    }
+}
+
+namespace Android.App
+{
+    /// <summary>The framework's own fragments, run by the same fragment manager as the support library's.</summary>
+    public class Fragment : Android.Support.V4.App.Fragment
+    {
+    }
+
+    public class FragmentManager : Java.Lang.Object
+    {
+        readonly Android.Support.V4.App.FragmentManager manager;
+
+        internal FragmentManager(Android.Support.V4.App.FragmentManager manager) { this.manager = manager; }
+
+        public FragmentTransaction BeginTransaction() => new FragmentTransaction(manager.BeginTransaction());
+    }
+
+    public class FragmentTransaction : Java.Lang.Object
+    {
+        readonly Android.Support.V4.App.FragmentTransaction transaction;
+
+        internal FragmentTransaction(Android.Support.V4.App.FragmentTransaction transaction) { this.transaction = transaction; }
+
+        public FragmentTransaction Add(int containerViewId, Fragment fragment) { transaction.Add(containerViewId, fragment); return this; }
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment) { transaction.Replace(containerViewId, fragment); return this; }
+        public int Commit() => transaction.Commit();
     }
 }

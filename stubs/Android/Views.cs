@@ -20,6 +20,9 @@ namespace Android.Views
     [Flags]
     public enum SoftInput { StateAlwaysHidden = 3, AdjustResize = 16, AdjustPan = 32 }
 
+    [Flags]
+    public enum GravityFlags { Left = 3, Right = 5, Start = 8388611, End = 8388613 }
+
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
 
     public class MotionEvent : Java.Lang.Object

@@ -148,7 +148,7 @@ namespace GarvaTra.Stubs.ApiServer
                 return !string.IsNullOrEmpty(c.Caller.RegId);
             });
             Map("GET", "/api/cabgoapi/GetCharities", false, c => state.Charities);
-            Map("GET", "/api/cabgoapi/AvailablePaymentTypes", true, c => PaymentTypes(state.Accounts.Where(a => a.IsDriver)));
+            Map("GET", "/api/cabgoapi/AvailablePaymentTypes", true, c => PassengerPaymentTypes(c.Caller));
         }
 
         #endregion
@@ -176,6 +176,17 @@ namespace GarvaTra.Stubs.ApiServer
             if (drivers.Any(d => d.Profile.AcceptCardPayments))
                 types.Add(PaymentType.Card);
             if (drivers.Any(d => d.Profile.AcceptAccountPayments))
+                types.Add(PaymentType.Account);
+            return types;
+        }
+
+        /// <summary>Cash always; card once the passenger's card is set up; account for account holders.</summary>
+        static List<PaymentType> PassengerPaymentTypes(Account passenger)
+        {
+            var types = new List<PaymentType> { PaymentType.Cash };
+            if (passenger.CardSetUp)
+                types.Add(PaymentType.Card);
+            if (passenger.AccountHolder)
                 types.Add(PaymentType.Account);
             return types;
         }

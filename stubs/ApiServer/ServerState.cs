@@ -20,6 +20,9 @@ namespace GarvaTra.Stubs.ApiServer
         public string Password { get; set; }
         public string Roles { get; set; }
         public RegisterBindingModel Profile { get; set; }
+        /// <summary>A passenger's card is set up / a passenger may pay by account.</summary>
+        public bool CardSetUp { get; set; }
+        public bool AccountHolder { get; set; }
         public bool Duty { get; set; }
         public bool OperatorDuty { get; set; }
         public decimal Cash { get; set; }

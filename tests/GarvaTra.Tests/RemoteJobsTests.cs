@@ -363,7 +363,9 @@ namespace GarvaTra.Tests
             var passenger = await fixture.NewAccount(false);
 
             Assert.Contains(await passenger.Passengers.GetCharities(), c => c.ReferralCode == "FOOD01");
-            Assert.Equal(new[] { PaymentType.Cash, PaymentType.Card, PaymentType.Account }, await passenger.Passengers.AvailablePaymentTypes());
+            Assert.Equal(new[] { PaymentType.Cash }, await passenger.Passengers.AvailablePaymentTypes());
+            var seeded = await Session.SignIn(ServerFixture.Passenger, ServerFixture.PassengerPassword);
+            Assert.Equal(new[] { PaymentType.Cash, PaymentType.Account }, await seeded.Passengers.AvailablePaymentTypes());
             Assert.False(await passenger.Passengers.GetIsIIDGCMRegistered("iid"));
         }
 

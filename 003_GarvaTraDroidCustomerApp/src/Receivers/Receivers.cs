@@ -84,7 +84,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
 
     [BroadcastReceiver]
     [IntentFilter(new [] { "com.norveza.cabgocustomer.JobTimeOut" }, Priority = 300)]
-    public class XJobTimeOutReceiver : BroadcastReceiver
+    public class JobTimeOutReceiver : BroadcastReceiver
     {
         public event EventHandler<JobOfferTimeoutEventArgs> OnJobTimeOut;
 		

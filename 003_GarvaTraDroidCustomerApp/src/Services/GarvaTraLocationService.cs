@@ -7,7 +7,6 @@ using Android.Support.V7.App;
 using Android.Runtime;
 using Android.Locations;
 using Android.Gms.Location;
-using static Android.Support.V4.App.ActivityCompat;
 using Android.Support.V4.Content;
 
 namespace GarvaTra.Droid.CustomerApp.Services

@@ -9,7 +9,6 @@ using GarvaTra.Core;
 using GarvaTra.Core.Models;
 using GarvaTra.Droid.CustomerApp.Utils;
 using GarvaTra.Droid.CustomerApp.Events;
-using static Android.Content.ClipData;
 
 namespace GarvaTra.Droid.CustomerApp.Services
 {

@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Gms.Common;
 using Android.OS;
 using GarvaTra.Droid.Common.Services;
-using Java.IO;
 using TinyIoC;
 using Android.Support.V7.App;
 using GarvaTra.Core.Services;

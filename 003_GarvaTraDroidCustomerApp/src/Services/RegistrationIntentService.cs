@@ -80,7 +80,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
             
             if (!string.IsNullOrEmpty(_preferences.AuthToken))
             {
-                _driverService.RegisterNotificationsToken(gcmToken, SourceApp.CUSTOMERAPP, MessageType.GCM, instID)
+                _driverService.RegisterNotificationsToken(gcmToken, SourceApp.Passenger, MessageType.IIDGCMS, instID)
                     .ContinueWith(task =>
                     {
                         // Faulted or cancelled uploads leave GCMRegIdSentToServer unchanged and

@@ -9,7 +9,6 @@ using Android.Content;
 
 using Android.OS;
 
-using GarvaTra.Droid.CustomerApp.Activities;
 
 
 namespace GarvaTra.Droid.CustomerApp.Utils

@@ -17,7 +17,6 @@ using Android.Net;
 using Android.Graphics;
 
 using Android.Content.Res;
-using GarvaTra.Droid.CustomerApp.Activities;
 
 namespace GarvaTra.Droid.CustomerApp.Utils
 {
@@ -53,6 +52,27 @@ namespace GarvaTra.Droid.CustomerApp.Utils
 
 					var closeButton = layout.FindViewById<Button> (Resource.Id.buttonClosed);
 					closeButton.Click += (s, e) => alert.Dismiss();
+				});
+		}
+
+		/// <summary>
+		/// An alert whose OK button runs onOk with the message shown; closing it otherwise does not.
+		/// </summary>
+		public static void ShowStandardAlertModalWithOK(Activity activity, string header, string message, Action<string> onOk)
+		{
+			activity.RunOnUiThread(() =>
+				{
+					View layout = activity.LayoutInflater.Inflate (Resource.Layout.standard_alert_modal_ok, null);
+					layout.FindViewById<TextView>(Resource.Id.txtHeader_StandardAlertModalOk).Text = header;
+					layout.FindViewById<TextView>(Resource.Id.txtMessage_StandardAlertModalOk).Text = message;
+					var alert = new AlertDialog.Builder (activity).SetView (layout).Create ();
+					layout.FindViewById<Button> (Resource.Id.btnOk_StandardAlertModalOK).Click += (s, e) =>
+					{
+						alert.Dismiss();
+						if (onOk != null)
+							onOk(message);
+					};
+					alert.Show ();
 				});
 		}
 

@@ -125,7 +125,7 @@ namespace GarvaTra.Stubs.Android
                     break;
                 case "nav":
                     Need(args, 1, "nav ID");
-                    var nav = FindAll<NavigationView>().FirstOrDefault() ?? throw new CommandException("no navigation drawer on the screen");
+                    var nav = (Top?.contentView == null ? null : AllViews(Top.contentView).OfType<NavigationView>().FirstOrDefault()) ?? throw new CommandException("this screen has no navigation drawer");
                     var navItem = nav.Menu.FindItem(Table.Id("Id", args[0])) ?? throw new CommandException($"no drawer item {args[0]}");
                     OnUi(() => nav.Select(navItem));
                     break;
@@ -253,6 +253,9 @@ namespace GarvaTra.Stubs.Android
         }
 
         IEnumerable<T> FindAll<T>() where T : View => ShownViews().OfType<T>();
+
+        static IEnumerable<View> AllViews(View view) =>
+            new[] { view }.Concat(view is ViewGroup group ? group.Children.ToList().SelectMany(AllViews) : Enumerable.Empty<View>());
 
         T Find<T>(string idName) where T : View
         {

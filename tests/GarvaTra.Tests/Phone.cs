@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GarvaTra.Tests
+{
+    /// <summary>
+    /// The phone as a person uses it: the launcher in a process of its own (its own server and
+    /// device), fed one command a line; each command gives back the screen text.
+    /// </summary>
+    public sealed class Phone : IDisposable
+    {
+        readonly Process process;
+        readonly bool ownsData;
+
+        public string DataDirectory { get; }
+        public string Screen { get; private set; }
+
+        public Phone(string dataDirectory = null)
+        {
+            ownsData = dataDirectory == null;
+            DataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "garvatra-phone-" + Guid.NewGuid().ToString("N"));
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Launcher.dll")}\" --data \"{DataDirectory}\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = AppContext.BaseDirectory
+            };
+            process = Process.Start(start);
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginErrorReadLine();
+            ReadLine();
+            Screen = ReadScreen();
+        }
+
+        string ReadLine()
+        {
+            var read = process.StandardOutput.ReadLineAsync();
+            if (!read.Wait(TimeSpan.FromSeconds(90)))
+                throw new TimeoutException("the phone did not answer");
+            return read.Result ?? throw new EndOfStreamException("the phone stopped");
+        }
+
+        string ReadScreen()
+        {
+            var screen = new StringBuilder();
+            string line;
+            while ((line = ReadLine()).Length > 0)
+                screen.AppendLine(line);
+            return screen.ToString();
+        }
+
+        public string Run(string command)
+        {
+            process.StandardInput.WriteLine(command);
+            process.StandardInput.Flush();
+            ReadLine();
+            return Screen = ReadScreen();
+        }
+
+        /// <summary>Runs each command in turn and returns the last screen.</summary>
+        public string Run(params string[] commands)
+        {
+            foreach (var command in commands)
+                Run(command);
+            return Screen;
+        }
+
+        public void Quit()
+        {
+            if (process.HasExited) return;
+            process.StandardInput.WriteLine("quit");
+            process.StandardInput.Flush();
+            process.WaitForExit(30000);
+        }
+
+        public void Dispose()
+        {
+            Quit();
+            if (!process.HasExited) process.Kill(true);
+            process.Dispose();
+            if (ownsData && Directory.Exists(DataDirectory))
+                Directory.Delete(DataDirectory, true);
+        }
+    }
+}
