@@ -238,16 +238,17 @@ namespace GarvaTra.Stubs.Android
                         yield return v;
         }
 
-        /// <summary>The views on the screen now: dialogs first (they are on top), then the activity.</summary>
+        /// <summary>The views a person can reach now: those of the top dialog while one is open, else the activity's.</summary>
         List<View> ShownViews()
         {
             var views = new List<View>();
             Ui.Invoke(() =>
             {
-                var roots = Roots().ToList();
-                foreach (var root in roots) LayOut(root);
-                roots.Reverse();
-                foreach (var root in roots) views.AddRange(Shown(root));
+                var dialog = Dialogs.Top;
+                var root = dialog != null ? dialog.Content : Top?.contentView;
+                if (root == null) return;
+                LayOut(root);
+                views.AddRange(Shown(root));
             });
             return views;
         }
