@@ -3,10 +3,11 @@
  * starts the stand-in device on the passenger app's main launcher activity, prints the screen,
  * then runs one command a line from standard input and prints the screen after each.
  *
- *   dotnet run --project stubs/Launcher [-- --data DIR]
+ *   dotnet run --project stubs/Launcher [-- --data DIR] [--offline]
  *
  * DIR keeps the server's state (DIR/server) and the phone's data (DIR/phone); a start on the same
- * DIR finds both again. Without --data a new directory is made.
+ * DIR finds both again. Without --data a new directory is made. With --offline the phone's
+ * requests reach no server (the proxy points at a closed port), as with a lost connection.
  */
 using System;
 using System.IO;
@@ -31,6 +32,8 @@ namespace GarvaTra.Stubs.Launcher
             using (var server = ApiServer.ApiServer.Start(Path.Combine(data, "server")))
             {
                 server.UseForThisProcess();
+                if (Array.IndexOf(args, "--offline") >= 0)
+                    WebRequest.DefaultWebProxy = new WebProxy(ClosedPort());
                 var device = Device.Start(new DeviceOptions
                 {
                     DataDirectory = Path.Combine(data, "phone"),
@@ -55,6 +58,16 @@ namespace GarvaTra.Stubs.Launcher
                 }
             }
             return 0;
+        }
+
+        /// <summary>A local address where nothing listens.</summary>
+        static Uri ClosedPort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return new Uri($"http://127.0.0.1:{port}/");
         }
 
         /// <summary>

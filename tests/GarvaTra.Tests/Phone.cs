@@ -18,11 +18,11 @@ namespace GarvaTra.Tests
         public string DataDirectory { get; }
         public string Screen { get; private set; }
 
-        public Phone(string dataDirectory = null)
+        public Phone(string dataDirectory = null, bool offline = false)
         {
             ownsData = dataDirectory == null;
             DataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "garvatra-phone-" + Guid.NewGuid().ToString("N"));
-            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Launcher.dll")}\" --data \"{DataDirectory}\"")
+            var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Launcher.dll")}\" --data \"{DataDirectory}\"" + (offline ? " --offline" : ""))
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
@@ -52,6 +52,14 @@ namespace GarvaTra.Tests
                 screen.AppendLine(line);
             return screen.ToString();
         }
+
+        /// <summary>The stand-in server's state as it is saved now.</summary>
+        public Newtonsoft.Json.Linq.JObject ServerState() =>
+            Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(DataDirectory, "server", "state.json")));
+
+        /// <summary>The server's account with this e-mail, or null.</summary>
+        public Newtonsoft.Json.Linq.JToken Account(string email) =>
+            System.Linq.Enumerable.FirstOrDefault(ServerState()["Accounts"], a => (string)a["Profile"]["Email"] == email);
 
         public string Run(string command)
         {
