@@ -102,6 +102,12 @@ namespace GarvaTra.Droid.CustomerApp
         }
 
         
+        protected override void OnPause()
+        {
+            UnRegisterReceivers();
+            base.OnPause();
+        }
+
         private void SendHeartbeatBroadcast()
         {
             SendBroadcast(new Intent("com.google.android.intent.action.GTALK_HEARTBEAT"));

@@ -84,6 +84,10 @@ namespace GarvaTra.Stubs.Android
         {
             current = new Device(options);
             Environment.SetEnvironmentVariable("HOME", current.DataDirectory);
+            // The phone is set up for the UK.
+            var locale = System.Globalization.CultureInfo.GetCultureInfo("en-GB");
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = locale;
+            current.Ui.Invoke(() => System.Globalization.CultureInfo.CurrentCulture = locale);
             global::Android.Runtime.ResourceIdManager.UpdateIdValues();
             return current;
         }
@@ -309,6 +313,7 @@ namespace GarvaTra.Stubs.Android
         public void KillApp()
         {
             Killed = true;
+            lock (notifications) notifications.Clear();
             Event("the app's process ended");
             Ui.Post(_ =>
             {
