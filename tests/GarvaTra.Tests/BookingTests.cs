@@ -92,12 +92,7 @@ namespace GarvaTra.Tests
         [Fact]
         public void Payment_ButtonsTheServerAllows_AccountNeedsADestination_CardAddsItsSetup()
         {
-            var data = Path.Combine(Path.GetTempPath(), "garvatra-phone-" + Guid.NewGuid().ToString("N"));
-            var state = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
-            state["Accounts"][0]["AccountHolder"] = false;
-            Directory.CreateDirectory(Path.Combine(data, "server"));
-            File.WriteAllText(Path.Combine(data, "server", "state.json"), state.ToString());
-            using (var noAccount = new Phone(data))
+            using (var noAccount = new Phone(serverState: state => state["Accounts"][0]["AccountHolder"] = false))
             {
                 SignInTests.SignIn(noAccount);
                 Pickup(noAccount);
@@ -105,7 +100,6 @@ namespace GarvaTra.Tests
                 Assert.Contains("paymentoptions_btn_card Button", payment);
                 Assert.DoesNotContain("paymentoptions_btn_account", payment);
             }
-            Directory.Delete(data, true);
 
             using (var phone = new Phone())
             {

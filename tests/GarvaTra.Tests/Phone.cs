@@ -18,10 +18,18 @@ namespace GarvaTra.Tests
         public string DataDirectory { get; }
         public string Screen { get; private set; }
 
-        public Phone(string dataDirectory = null, bool offline = false)
+        /// <param name="serverState">Changes the stand-in server's seed state before the first start.</param>
+        public Phone(string dataDirectory = null, bool offline = false, Action<Newtonsoft.Json.Linq.JObject> serverState = null)
         {
             ownsData = dataDirectory == null;
             DataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "garvatra-phone-" + Guid.NewGuid().ToString("N"));
+            if (serverState != null)
+            {
+                var state = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+                serverState(state);
+                Directory.CreateDirectory(Path.Combine(DataDirectory, "server"));
+                File.WriteAllText(Path.Combine(DataDirectory, "server", "state.json"), state.ToString());
+            }
             var start = new ProcessStartInfo("dotnet", $"\"{Path.Combine(AppContext.BaseDirectory, "Launcher.dll")}\" --data \"{DataDirectory}\"" + (offline ? " --offline" : ""))
             {
                 RedirectStandardInput = true,

@@ -1,5 +1,4 @@
 using System.IO;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace GarvaTra.Tests
@@ -67,24 +66,12 @@ namespace GarvaTra.Tests
         [Fact]
         public void NewerRequiredVersion_AsksToUpdate_OkOpensTheStoreAndCloses()
         {
-            var data = Path.Combine(Path.GetTempPath(), "garvatra-phone-" + System.Guid.NewGuid().ToString("N"));
-            var state = JObject.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "seed.json")));
-            state["AppVersions"]["CustomerAppVersion"] = 2;
-            Directory.CreateDirectory(Path.Combine(data, "server"));
-            File.WriteAllText(Path.Combine(data, "server", "state.json"), state.ToString());
-            try
+            using (var phone = new Phone(serverState: state => state["AppVersions"]["CustomerAppVersion"] = 2))
             {
-                using (var phone = new Phone(data))
-                {
-                    Assert.Contains("txtHeader_StandardAlertModalOk TextView \"New Version Detected\"", phone.Screen);
-                    var screen = phone.Run("click btnOk_StandardAlertModalOK");
-                    Assert.Contains("opened: android.intent.action.VIEW market://details?id=garvatra.droid.customerapp", screen);
-                    Assert.StartsWith("(no activity: the home screen)", screen);
-                }
-            }
-            finally
-            {
-                Directory.Delete(data, true);
+                Assert.Contains("txtHeader_StandardAlertModalOk TextView \"New Version Detected\"", phone.Screen);
+                var screen = phone.Run("click btnOk_StandardAlertModalOK");
+                Assert.Contains("opened: android.intent.action.VIEW market://details?id=garvatra.droid.customerapp", screen);
+                Assert.StartsWith("(no activity: the home screen)", screen);
             }
         }
 
