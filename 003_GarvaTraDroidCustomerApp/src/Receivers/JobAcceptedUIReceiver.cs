@@ -1,6 +1,7 @@
 /*
  * Turns the "job accepted" broadcast into a booking event. The JSON extra is deserialized once,
- * and the same args go first to the event's subscribers and then to the callback field.
+ * and the same args go first to the event's subscribers, then to the callback field, then to the
+ * app's event aggregator.
  */
 using System;
 using Android.App;
@@ -32,6 +33,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
 
 			if (acceptAction != null)
 				acceptAction (args);
+			AppGarvaTra.Current.EventAggregator.Raise(args);
 
 			// If the broadcast was sent ordered, priority 200 lets this receiver run before
 			// lower-priority receivers of the same action, and aborting it here keeps them from

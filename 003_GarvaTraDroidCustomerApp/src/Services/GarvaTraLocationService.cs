@@ -7,6 +7,7 @@ using Android.Support.V7.App;
 using Android.Runtime;
 using Android.Locations;
 using Android.Gms.Location;
+using Android.Gms.Common.Apis;
 using Android.Support.V4.Content;
 
 namespace GarvaTra.Droid.CustomerApp.Services
@@ -17,10 +18,11 @@ namespace GarvaTra.Droid.CustomerApp.Services
     /// </summary>
     [Service]
     [IntentFilter(new String[] { "garvatra.droid.customerapp.GarvaTraLocationService" })]
-    public class GarvaTraLocationService : Service, ILocationListener
+    public class GarvaTraLocationService : Service, ILocationListener, GoogleApiClient.IConnectionCallbacks, GoogleApiClient.IOnConnectionFailedListener
     {
         
         private LocationRequest locationRequest;
+        private GoogleApiClient googleApiClient;
 
         public GarvaTraLocationService()
         {
@@ -34,6 +36,8 @@ namespace GarvaTra.Droid.CustomerApp.Services
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
+            googleApiClient = new GoogleApiClient.Builder(this).AddApi(LocationServices.API).AddConnectionCallbacks(this).AddOnConnectionFailedListener(this).Build();
+            googleApiClient.Connect();
             return base.OnStartCommand(intent, flags, startId);
         }
 
@@ -61,7 +65,15 @@ namespace GarvaTra.Droid.CustomerApp.Services
         }
 
         public void OnConnected(Bundle p0)
-        { }
+        {
+            LocationServices.FusedLocationApi.RequestLocationUpdates(googleApiClient, locationRequest, this);
+        }
+
+        public override void OnDestroy()
+        {
+            googleApiClient?.Disconnect();
+            base.OnDestroy();
+        }
 
         public void OnDisconnected()
         { }

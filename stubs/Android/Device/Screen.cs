@@ -66,7 +66,7 @@ namespace GarvaTra.Stubs.Android
             foreach (var dialog in Dialogs.Showing)
             {
                 s.AppendLine("-- dialog" + (string.IsNullOrEmpty(dialog.Heading) ? "" : $": {dialog.Heading}"));
-                if (!string.IsNullOrEmpty(dialog.Message)) s.AppendLine($"  \"{dialog.Message}\"");
+                if (!string.IsNullOrEmpty(dialog.Message)) s.AppendLine($"  \"{OneLine(dialog.Message)}\"");
                 if (dialog.Content != null) DrawView(s, dialog.Content, 1);
                 var buttons = dialog.Buttons.Select(b => $"[{b.label}]").ToList();
                 if (buttons.Count > 0) s.AppendLine("  buttons: " + string.Join(" ", buttons));
@@ -78,6 +78,9 @@ namespace GarvaTra.Stubs.Android
                 s.AppendLine("* " + e);
         }
 
+        /// <summary>A line break in a text is shown as \n, so each view stays on one line.</summary>
+        static string OneLine(string text) => text.Replace("\r", "").Replace("\n", "\\n");
+
         void DrawView(StringBuilder s, View view, int depth)
         {
             if (view.Visibility != ViewStates.Visible) return;
@@ -88,7 +91,7 @@ namespace GarvaTra.Stubs.Android
             if (line)
             {
                 s.Append(new string(' ', depth * 2)).Append(name ?? "-").Append(' ').Append(kind ?? view.GetType().Name);
-                if (state != null) s.Append(' ').Append(state);
+                if (state != null) s.Append(' ').Append(OneLine(state));
                 s.AppendLine();
             }
             if (view is ViewGroup group)

@@ -1,0 +1,106 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace GarvaTra.Tests
+{
+    /// <summary>BookingActivity with its booking form, and BookingConfirmationActivity.</summary>
+    public class BookingActivityTests
+    {
+        const string Booking = "start GarvaTra.Droid.CustomerApp.BookingActivity";
+
+        /// <summary>Signed in, books from the form; returns the booking as the server keeps it.</summary>
+        static JObject BookFromTheForm(Phone phone)
+        {
+            SignInTests.SignIn(phone);
+            phone.Run(Booking, "type editTextStreet Park Row", "type editTextPostcode LS1 5HD", "click btnBookCab");
+            return (JObject)phone.ServerState()["Bookings"].Single()["Response"];
+        }
+
+        [Fact]
+        public void LocationFix_ReachesTheFormAndTheLastKnownLocation()
+        {
+            using (var phone = new Phone())
+            {
+                SignInTests.SignIn(phone);
+                phone.Run(Booking);
+                Assert.Contains("locLabel TextView \"You are at 53.7951, -1.5476\"", phone.Run("location 53.7951 -1.5476"));
+                var prefs = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(phone.DataDirectory, "phone", "shared_prefs")).Single()));
+                Assert.Equal(53.7951, (double)prefs["LastKnownLocation_lat"], 4);
+                Assert.Contains("editTextStreet EditText \"New Station Street\"", phone.Run("click btnLocation"));
+            }
+        }
+
+        [Fact]
+        public void Form_BooksThroughTheServer_ShowsProgress_ABookingExtraFillsIt()
+        {
+            using (var phone = new Phone())
+            {
+                var booking = BookFromTheForm(phone);
+                Assert.Contains("-- dialog: [progress] Looking for cabs", phone.Screen);
+                Assert.Equal("Park Row", (string)booking["CabBookingRequest"]["PickUpAddress"]["Street"]);
+
+                booking["CabBookingRequest"]["PickUpAddress"]["Street"] = "Kirkgate";
+                var file = Path.Combine(phone.DataDirectory, "rebook.json");
+                File.WriteAllText(file, booking.ToString());
+                Assert.Contains("editTextStreet EditText \"Kirkgate\"", phone.Run("back", Booking + " BookingResponse=@" + file));
+            }
+        }
+
+        [Fact]
+        public void JobAccepted_OnTop_ConfirmsThenOpensTheConfirmation()
+        {
+            using (var phone = new Phone())
+            {
+                var file = PushTests.Accepted(phone, BookFromTheForm(phone));
+                var confirmed = phone.Run("push type=CustomerJobAccepted cabBookingResponse=@" + file);
+                Assert.StartsWith("== BookingActivity", confirmed);
+                Assert.Contains("modalHeader TextView \"Booking confirmed!\"", confirmed);
+                Assert.DoesNotContain("Looking for cabs", confirmed);
+
+                var confirmation = phone.Run("click buttonClosed");
+                Assert.StartsWith("== BookingConfirmationActivity", confirmation);
+                Assert.Contains("txtName TextView \"Bob\"", confirmation);
+                Assert.Contains("txtPlate TextView \"B1234\"", confirmation);
+                Assert.Contains("txtVehicle TextView \"SilverToyotaPrius\"", confirmation);
+                Assert.Contains("txtVehicleReg TextView \"YK19 ABC\"", confirmation);
+                Assert.Contains("[marker \"Park Row\"", confirmation);
+            }
+        }
+
+        [Fact]
+        public void JobAccepted_NotOnTop_NotificationTapOpensTheConfirmation()
+        {
+            using (var phone = new Phone())
+            {
+                var file = PushTests.Accepted(phone, BookFromTheForm(phone));
+                var notified = phone.Run("back", "menu \"Edit Profile\"", "push type=CustomerJobAccepted cabBookingResponse=@" + file);
+                Assert.StartsWith("== EditProfile", notified);
+                Assert.Contains("notification: \"GarvaTra Booking Request\" \"Your cab is on its way! Your drivers name is Bob\"", notified);
+                Assert.StartsWith("== BookingConfirmationActivity", phone.Run("tap 2"));
+            }
+        }
+
+        [Fact]
+        public void Confirmation_CancelAsksAReasonAndCancels_UseDetailsRebooks()
+        {
+            using (var phone = new Phone())
+            {
+                var file = PushTests.Accepted(phone, BookFromTheForm(phone));
+                phone.Run("push type=CustomerJobAccepted cabBookingResponse=@" + file, "click buttonClosed");
+                Assert.StartsWith("== BookingActivity", phone.Run("click btnUseDetails"));
+                Assert.Contains("editTextStreet EditText \"Park Row\"", phone.Screen);
+
+                phone.Run("start GarvaTra.Droid.CustomerApp.BookingConfirmationActivity");
+                Assert.Contains("-- dialog: Reason for Cancelling?", phone.Run("click btnCancel"));
+                var cancelled = phone.Run("type txtReasonReason Plans changed", "click btnSendReason");
+                Assert.Contains("toast: \"This booking has been Cancelled\"", cancelled);
+                Assert.StartsWith("== BookingActivity", cancelled);
+                var booking = phone.ServerState()["Bookings"].Single();
+                Assert.True((bool)booking["Cancelled"]);
+                Assert.Equal("Plans changed", (string)booking["CancelReason"]);
+            }
+        }
+    }
+}
