@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using GarvaTra.Droid.Common.Services;
 using GarvaTra.Stubs.Android;
 using Xunit;
 
@@ -52,6 +55,26 @@ namespace GarvaTra.Tests
             Assert.Contains("btnDatePicker Button \"Edit Booking Time\"", valid);
 
             Assert.Contains("\"Immediately\"", device.Run("click btnImmediateTime"));
+        }
+    
+        [Fact]
+        public void LocationService_ConnectsAndRaisesEachFix()
+        {
+            var fixes = new List<double>();
+            EventHandler<GarvaTraLocationChangedEventArgs> handler = (s, e) => fixes.Add(e.Location.Latitude);
+            GarvaTraLocationService.LocationChanged += handler;
+            try
+            {
+                device.StartService(new Android.Content.Intent(device.App, typeof(GarvaTraLocationService)));
+                device.Settle();
+                device.Run("location 53.8 -1.55");
+                device.Run("location 53.81 -1.56");
+                Assert.Equal(new[] { 53.8, 53.81 }, fixes);
+            }
+            finally
+            {
+                GarvaTraLocationService.LocationChanged -= handler;
+            }
         }
     }
 }

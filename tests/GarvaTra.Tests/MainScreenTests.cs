@@ -45,9 +45,9 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
-        public void Leaving_SetsTheTerminationAlarm_ResumingCancelsIt()
+        public void Leaving_SetsTheTerminationAlarm_ResumingCancelsIt_TheEndSetsDutyOff()
         {
-            using (var phone = new Phone())
+            using (var phone = new Phone(serverState: state => state["Accounts"][0]["Duty"] = true))
             {
                 SignInTests.SignIn(phone);
                 phone.Run("back", "start GarvaTra.Droid.CustomerApp.MainActivity");
@@ -57,6 +57,17 @@ namespace GarvaTra.Tests
                 var ended = phone.Run("advance 361");
                 Assert.StartsWith("(the app's process has ended)", ended);
                 Assert.DoesNotContain("notification 1", ended);
+                Assert.False((bool)phone.Account(ServerFixture.Passenger)["Duty"]);
+            }
+        }
+    
+        [Fact]
+        public void LeavingTheLoginScreenUnsigned_EndsTheAppAfter360Seconds()
+        {
+            using (var phone = new Phone())
+            {
+                Assert.StartsWith("(no activity: the home screen)", phone.Run("back", "advance 300"));
+                Assert.StartsWith("(the app's process has ended)", phone.Run("advance 61"));
             }
         }
     }
