@@ -66,6 +66,20 @@ namespace GarvaTra.Tests
                 Assert.Contains("txtVehicle TextView \"SilverToyotaPrius\"", confirmation);
                 Assert.Contains("txtVehicleReg TextView \"YK19 ABC\"", confirmation);
                 Assert.Contains("[marker \"Park Row\"", confirmation);
+                Assert.DoesNotContain("No Drivers Available", phone.Run("advance 21"));
+            }
+        }
+
+        [Fact]
+        public void OpenRequest_NoDriverInTime_NoDriversAvailable()
+        {
+            using (var phone = new Phone())
+            {
+                BookFromTheForm(phone);
+                Assert.Contains("Looking for cabs", phone.Run("advance 15"));
+                var timedOut = phone.Run("advance 6");
+                Assert.Contains("modalHeader TextView \"Sorry! No Drivers Available.\"", timedOut);
+                Assert.DoesNotContain("Looking for cabs", timedOut);
             }
         }
 

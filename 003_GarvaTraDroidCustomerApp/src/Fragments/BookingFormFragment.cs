@@ -144,6 +144,10 @@ namespace GarvaTra.Droid.CustomerApp.Fragments
 				DismissProgress();
 				Dialogs.ShowStandardAlertModal(Activity, "Sorry! No Drivers Available.", "There seem to be no drivers available at this moment in time. Please try again in a few minutes.");
 			}
+			else if (AppGarvaTra.Current.RemoteMessageService != null)
+			{
+				AppGarvaTra.Current.RemoteMessageService.StartBookingTerminator(response);
+			}
 		}
 
 		public void DismissProgress()

@@ -14,6 +14,8 @@ using GarvaTra.Core.Services;
 using GarvaTra.Droid.Common.Services;
 using GarvaTra.Core;
 using GarvaTra.Core.Events;
+using GarvaTra.Core.Events.Customer;
+using GarvaTra.Core.Models;
 using System.Security.Cryptography;
 using Android.Support.V4.App;
 using Android.Locations;
@@ -85,6 +87,42 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 			var intent = new Intent(CustomerSignalRMessageReceivedAction);
 			intent.PutExtra("msg", msg);
 			SendOrderedBroadcast(intent, null);
+		}
+
+		CabBookingResponse openBooking;
+		bool terminatorBound;
+
+		/// <summary>
+		/// Gives an open booking request AppConstants.BookingTerminatorTimeout to find a driver; a
+		/// BookingTerminatorEventArgs (an outcome shown) stops the wait, else JobOfferTimeout is
+		/// raised while the request is still open.
+		/// </summary>
+		public void StartBookingTerminator(CabBookingResponse booking)
+		{
+			openBooking = booking;
+			if (!terminatorBound)
+			{
+				terminatorBound = true;
+				AppGarvaTra.Current.EventAggregator.Register<BookingTerminatorEventArgs>(e => CancelBookingTerminator());
+			}
+			var alarmManager = (AlarmManager)GetSystemService(AlarmService);
+			alarmManager.Set(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + GarvaTra.Core.Constants.AppConstants.BookingTerminatorTimeout, BookingTerminatorIntent());
+		}
+
+		void CancelBookingTerminator()
+		{
+			((AlarmManager)GetSystemService(AlarmService)).Cancel(BookingTerminatorIntent());
+		}
+
+		PendingIntent BookingTerminatorIntent()
+		{
+			return PendingIntent.GetBroadcast(this, 0, new Intent(this, typeof(GarvaTra.Droid.CustomerApp.Receivers.BookingTerminatorReceiver)), 0);
+		}
+
+		public void TerminateBooking()
+		{
+			if (AppGarvaTra.Current.HasOpenRequest && JobOfferTimeout != null)
+				JobOfferTimeout(this, new JobOfferTimeoutEventArgs(openBooking));
 		}
 
 		public void StartTerminationAlarm()
