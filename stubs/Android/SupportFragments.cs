@@ -434,12 +434,7 @@ namespace Android.Support.V4.App
             foreach (var f in MenuFragments.ToList())
             {
                 if (f.HasOptionsMenu)
-                {
-                    var before = menu.Size();
                     f.OnCreateOptionsMenu(menu, inflater);
-                    for (int i = before; i < menu.Size(); i++)
-                        if (menu.GetItem(i) is MenuItem item) item.Owner = f;
-                }
                 f.ChildrenIfAny?.CreateOptionsMenu(menu, inflater);
             }
         }

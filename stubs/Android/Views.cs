@@ -288,13 +288,12 @@ namespace Android.Views
     public class Menu : Java.Lang.Object, IMenu
     {
         internal readonly List<MenuItem> items = new List<MenuItem>();
-        internal object Owner;
 
         public IMenuItem Add(string title) => Add(0, 0, 0, title);
 
         public IMenuItem Add(int groupId, int itemId, int order, string title)
         {
-            var item = new MenuItem(itemId, title) { Owner = Owner };
+            var item = new MenuItem(itemId, title);
             items.Add(item);
             return item;
         }
@@ -313,9 +312,6 @@ namespace Android.Views
             ItemId = id;
             TitleFormatted = title;
         }
-
-        /// <summary>The fragment or activity whose menu added this item.</summary>
-        internal object Owner;
 
         public int ItemId { get; }
         public string TitleFormatted { get; }
