@@ -1,35 +1,26 @@
 using System.Globalization;
-using Android.Content;
-using Android.OS;
-using Android.Views;
-using Android.Widget;
 using GarvaTra.Core.Models;
-using GarvaTra.Droid.Common.Receivers;
-using Newtonsoft.Json;
 
 namespace GarvaTra.Droid.CustomerApp.Fragments
 {
 	/// <summary>
 	/// Confirms that the driver took the payment for a booking.
 	/// </summary>
-	public class PaymentTakenFragment : Android.Support.V4.App.Fragment
+	public class PaymentTakenFragment : BookingNoticeFragment<CabBookingResponse>
 	{
 		public const string CabBookingResponseArg = "arg_CabBookingResponse";
 
-		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+		protected override int Layout => Resource.Layout.f_paymenttaken;
+		protected override int MessageView => Resource.Id.paymenttaken_message;
+		protected override string Argument => CabBookingResponseArg;
+
+		protected override string Message(CabBookingResponse booking)
 		{
-			var view = inflater.Inflate(Resource.Layout.f_paymenttaken, container, false);
-			var json = Arguments != null ? Arguments.GetString(CabBookingResponseArg) : null;
-			if (json != null)
-			{
-				var booking = JsonConvert.DeserializeObject<CabBookingResponse>(json);
-				view.FindViewById<TextView>(Resource.Id.paymenttaken_message).Text = string.Format(CultureInfo.InvariantCulture,
-					"Payment received for your journey from {0} ({1}). Thank you for travelling with GarvaTra.",
-					booking.CabBookingRequest.PickUpAddress.AsCommaDelimited(), booking.CabBookingRequest.PaymentType);
-			}
-			// Back to the booking screen, through the navigation broadcast.
-			view.FindViewById<Button>(Resource.Id.btnDismissView).Click += (sender, e) => Activity.SendBroadcast(new Intent(PasengerRecieverTypes.Navigation));
-			return view;
+			if (booking == null)
+				return null;
+			return string.Format(CultureInfo.InvariantCulture,
+				"Payment received for your journey from {0} ({1}). Thank you for travelling with GarvaTra.",
+				booking.CabBookingRequest.PickUpAddress.AsCommaDelimited(), booking.CabBookingRequest.PaymentType);
 		}
 	}
 }
