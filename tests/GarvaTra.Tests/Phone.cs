@@ -37,6 +37,8 @@ namespace GarvaTra.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = AppContext.BaseDirectory
             };
+            // A device started in this process points HOME at its own data; the phone gets its own.
+            start.Environment["HOME"] = Path.GetTempPath();
             process = Process.Start(start);
             process.ErrorDataReceived += (s, e) => { };
             process.BeginErrorReadLine();
