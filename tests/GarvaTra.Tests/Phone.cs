@@ -60,6 +60,9 @@ namespace GarvaTra.Tests
             string line;
             while ((line = ReadLine()).Length > 0)
                 screen.AppendLine(line);
+            // An exception the app let escape is a crash on Android: no test passes over one.
+            if (screen.ToString().Contains("* !! unhandled"))
+                throw new Xunit.Sdk.XunitException("The app crashed:\n" + screen);
             return screen.ToString();
         }
 

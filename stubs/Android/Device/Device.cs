@@ -250,6 +250,8 @@ namespace GarvaTra.Stubs.Android
             Pause(a);
             if (State(a) == 2)
             {
+                // As on Android, an activity saves its state before it stops.
+                a.PerformSaveInstanceState(new Bundle());
                 a.PerformStop();
                 a.stopped = true;
                 lifecycle[a] = 1;
