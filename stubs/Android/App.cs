@@ -127,14 +127,12 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public abstract IBinder OnBind(Intent intent);
-        public virtual bool OnUnbind(Intent intent) => false;
         public virtual void OnDestroy() { }
 
         public void StopSelf() => Device.Current.StopService(this);
 
         public void StartForeground(int id, Notification notification) => Device.Current.Notify(id, notification);
 
-        public void StopForeground(bool removeNotification) { }
     }
 
     /// <summary>Each start is handled in turn on a worker thread, as Android's IntentService does.</summary>
@@ -181,7 +179,6 @@ namespace Android.App
         public virtual void SetContentView(View view) => contentView = view;
         public void SetContentView(int layoutResId) => SetContentView(new LayoutInflater(context).Inflate(layoutResId, null));
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) { }
         public bool Cancelable { get; private set; } = true;
         public T FindViewById<T>(int id) where T : View => contentView?.FindViewById<T>(id);
 
@@ -389,7 +386,6 @@ namespace Android.App
             public Builder SetContentIntent(PendingIntent intent) { notification.ContentIntent = intent; return this; }
             public Builder SetAutoCancel(bool autoCancel) { notification.AutoCancel = autoCancel; return this; }
             public Builder SetSmallIcon(int icon) => this;
-            public Builder SetLargeIcon(Android.Graphics.Bitmap icon) => this;
             public Builder SetPriority(int priority) => this;
             public Builder SetVibrate(long[] pattern) => this;
             public Builder SetSound(Android.Net.Uri sound) => this;
@@ -400,7 +396,6 @@ namespace Android.App
     public class NotificationManager : Java.Lang.Object
     {
         public void Notify(int id, Notification notification) => Device.Current.Notify(id, notification);
-        public void Cancel(int id) => Device.Current.CancelNotification(id);
     }
 
     [Flags]
@@ -408,7 +403,7 @@ namespace Android.App
 
     public class PendingIntent : Java.Lang.Object
     {
-        enum Kind { Activity, Broadcast, Service }
+        enum Kind { Activity, Broadcast }
 
         readonly Kind kind;
         readonly int requestCode;
@@ -424,7 +419,6 @@ namespace Android.App
 
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Activity, requestCode, intent);
         public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Broadcast, requestCode, intent);
-        public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(Kind.Service, requestCode, intent);
 
         /// <summary>Two pending intents match when their kind, request code, action and class match.</summary>
         public override bool Equals(object obj) => obj is PendingIntent p && p.kind == kind && p.requestCode == requestCode
@@ -438,8 +432,7 @@ namespace Android.App
             switch (kind)
             {
                 case Kind.Activity: device.StartActivity(device.App, Intent); break;
-                case Kind.Broadcast: device.Broadcasts.Send(Intent, false); break;
-                default: device.StartService(Intent); break;
+                default: device.Broadcasts.Send(Intent, false); break;
             }
         }
     }

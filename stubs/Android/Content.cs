@@ -56,8 +56,6 @@ namespace Android.Content
 
         public virtual bool BindService(Intent service, IServiceConnection conn, Bind flags) => Device.Current.BindService(service, conn, flags);
 
-        public virtual void UnbindService(IServiceConnection conn) => Device.Current.UnbindService(conn);
-
         public virtual void SendBroadcast(Intent intent) => Device.Current.Broadcasts.Send(intent, false);
 
         public virtual void SendOrderedBroadcast(Intent intent, string receiverPermission) => Device.Current.Broadcasts.Send(intent, true);
@@ -101,7 +99,6 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionView = "android.intent.action.VIEW";
-        public const string ActionMain = "android.intent.action.MAIN";
 
         public Intent() { }
         public Intent(string action) { Action = action; }
@@ -127,7 +124,6 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
-        public Intent SetClass(Context packageContext, Type type) { Component = type; return this; }
 
         Bundle ExtrasToWrite => Extras ?? (Extras = new Bundle());
 
@@ -144,11 +140,8 @@ namespace Android.Content
             return this;
         }
 
-        public bool HasExtra(string name) => Extras != null && Extras.ContainsKey(name);
         public string GetStringExtra(string name) => Extras?.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => Extras == null ? defaultValue : Extras.GetInt(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras == null ? defaultValue : Extras.GetBoolean(name, defaultValue);
-        public long GetLongExtra(string name, long defaultValue) => Extras == null ? defaultValue : Extras.GetLong(name, defaultValue);
 
         public override string ToString()
         {
@@ -263,7 +256,5 @@ namespace Android.Content.Res
         public string GetString(int id) => Device.Current.Table.String(id);
 
         public Android.Graphics.Color GetColor(int id) => Device.Current.Table.Color(id);
-
-        public string[] GetStringArray(int id) => Device.Current.Table.StringArray(id);
     }
 }

@@ -15,7 +15,6 @@ namespace Android.Gms.Common
     public class ConnectionResult : Java.Lang.Object
     {
         public const int Success = 0;
-        public const int ServiceMissing = 1;
 
         public ConnectionResult(int errorCode) { ErrorCode = errorCode; }
         public int ErrorCode { get; }
@@ -181,19 +180,15 @@ namespace Android.Gms.Maps.Model
     {
         public LatLng Position { get; private set; }
         public string Title { get; private set; }
-        public string Snippet { get; private set; }
 
         public MarkerOptions SetPosition(LatLng position) { Position = position; return this; }
         public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
     }
 
     public class Marker : Java.Lang.Object
     {
         public LatLng Position { get; set; }
         public string Title { get; set; }
-        public void Remove() => Removed = true;
-        internal bool Removed;
     }
 
     public class CameraPosition : Java.Lang.Object
@@ -242,7 +237,6 @@ namespace Android.Gms.Maps
     {
         public bool ZoomControlsEnabled { get; set; }
         public bool CompassEnabled { get; set; }
-        public bool MyLocationButtonEnabled { get; set; }
     }
 
     /// <summary>A map that keeps its markers and camera; the screen lists them.</summary>
@@ -252,7 +246,6 @@ namespace Android.Gms.Maps
 
         public UiSettings UiSettings { get; } = new UiSettings();
         public CameraPosition CameraPosition { get; private set; }
-        public bool MyLocationEnabled { get; set; }
 
         public Marker AddMarker(MarkerOptions options)
         {
@@ -262,12 +255,11 @@ namespace Android.Gms.Maps
         }
 
         public void MoveCamera(CameraUpdate update) => CameraPosition = update.Position;
-        public void AnimateCamera(CameraUpdate update) => CameraPosition = update.Position;
         public void Clear() => markers.Clear();
 
         internal string Describe() =>
             "map" + (CameraPosition?.Target != null ? $" at {CameraPosition.Target}" : "") +
-            string.Concat(markers.Where(m => !m.Removed).Select(m => $" [marker \"{m.Title}\" {m.Position}]"));
+            string.Concat(markers.Select(m => $" [marker \"{m.Title}\" {m.Position}]"));
     }
 
     /// <summary>The view a map fragment shows: the screen draws its map.</summary>

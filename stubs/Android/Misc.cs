@@ -22,9 +22,7 @@ namespace Android
 
         public sealed class Layout
         {
-            public const int SimpleListItem1 = 17367043;
             public const int SimpleSpinnerDropDownItem = 17367049;
-            public const int SimpleSpinnerItem = 17367048;
         }
     }
 }
@@ -90,7 +88,6 @@ namespace Android.Media
         public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { name = Device.Current.Table.Name(resid) };
         public void Start() => Device.Current.Sound(name);
         public void Stop() { }
-        public void Release() { }
     }
 }
 
@@ -107,11 +104,7 @@ namespace Android.Graphics
         public static Color ParseColor(string colorString) => new Color(unchecked((int)uint.Parse(colorString.TrimStart('#').Length == 6 ? "FF" + colorString.TrimStart('#') : colorString.TrimStart('#'), NumberStyles.HexNumber)));
 
         public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
         public static Color Orange => new Color(255, 165, 0);
-        public static Color Gray => new Color(136, 136, 136);
-        public static Color Red => new Color(255, 0, 0);
-        public static Color Transparent => new Color(0);
     }
 
     public class Bitmap : Java.Lang.Object

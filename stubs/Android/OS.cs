@@ -27,9 +27,6 @@ namespace Android.OS
         public bool ContainsKey(string key) => values.ContainsKey(key);
         public ICollection<string> KeySet() => values.Keys.ToList();
         public int Size() => values.Count;
-        public bool IsEmpty => values.Count == 0;
-        public void Remove(string key) => values.Remove(key);
-        public void Clear() => values.Clear();
 
         public Java.Lang.Object Get(string key)
         {
@@ -41,8 +38,6 @@ namespace Android.OS
         public void PutInt(string key, int value) => Put(key, value);
         public void PutBoolean(string key, bool value) => Put(key, value);
         public void PutLong(string key, long value) => Put(key, value);
-        public void PutDouble(string key, double value) => Put(key, value);
-        public void PutBundle(string key, Bundle value) => Put(key, value);
 
         T Read<T>(string key, T defaultValue)
         {
@@ -61,7 +56,6 @@ namespace Android.OS
         public bool GetBoolean(string key, bool defaultValue) => Read(key, defaultValue);
         public long GetLong(string key) => Read(key, 0L);
         public long GetLong(string key, long defaultValue) => Read(key, defaultValue);
-        public double GetDouble(string key) => Read(key, 0d);
         public Bundle GetBundle(string key) => GetValue(key) as Bundle;
         public Java.Lang.Object GetSerializable(string key) => Get(key);
 
@@ -98,18 +92,5 @@ namespace Android.OS
     public class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => MainLooper;
-    }
-
-    public class Handler : Java.Lang.Object
-    {
-        public Handler() { }
-        public Handler(Looper looper) { }
-
-        public bool Post(Action action)
-        {
-            Device.Current.Ui.Post(_ => action(), null);
-            return true;
-        }
     }
 }

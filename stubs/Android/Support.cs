@@ -97,7 +97,6 @@ namespace Android.Support.V4.View
 
         public void AddOnPageChangeListener(IOnPageChangeListener listener) => listeners.Add(listener);
         public void SetOnPageChangeListener(IOnPageChangeListener listener) => listeners.Add(listener);
-        public void ClearOnPageChangeListeners() => listeners.Clear();
 
         void DataSetChanged(object sender, EventArgs e)
         {
@@ -184,9 +183,7 @@ namespace Android.Support.V4.Widget
 
         public bool Open { get; private set; }
         public void OpenDrawer(int gravity) => Open = true;
-        public void CloseDrawer(int gravity) => Open = false;
         public void CloseDrawers() => Open = false;
-        public bool IsDrawerOpen(int gravity) => Open;
     }
 }
 
@@ -214,8 +211,6 @@ namespace Android.Support.V7.App
         public bool DisplayHomeAsUp { get; private set; }
         public void SetHomeAsUpIndicator(int resId) { }
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUp = showHomeAsUp;
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
-        public void SetTitle(int resId) => Title = Android.App.Application.Context.GetString(resId);
     }
 
     public class AppCompatActivity : Android.Support.V4.App.FragmentActivity

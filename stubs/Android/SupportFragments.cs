@@ -303,8 +303,6 @@ namespace Android.Support.V4.App
 
         public void PopBackStack() => Device.Current.Ui.Post(_ => PopBackStackImmediate(), null);
 
-        public void PopBackStack(string name, int flags) => Device.Current.Ui.Post(_ => PopBackStackImmediate(name, flags), null);
-
         public bool PopBackStackImmediate()
         {
             ExecutePendingTransactions();
@@ -488,8 +486,6 @@ namespace Android.Support.V4.App
         public FragmentTransaction Remove(Fragment fragment) => With(OpKind.Remove, fragment);
         public FragmentTransaction Hide(Fragment fragment) => With(OpKind.Hide, fragment);
         public FragmentTransaction Show(Fragment fragment) => With(OpKind.Show, fragment);
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
 
         public FragmentTransaction AddToBackStack(string name)
         {

@@ -63,7 +63,6 @@ namespace Android.Views
         public Java.Lang.Object Tag { get; set; }
         public ViewGroup Parent { get; internal set; }
         public bool IsFocused { get; private set; }
-        public string ContentDescription { get; set; }
         internal int BackgroundColor { get; private set; }
 
         public event EventHandler Click
@@ -74,7 +73,6 @@ namespace Android.Views
 
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<TouchEventArgs> Touch;
-        public event EventHandler<LongClickEventArgs> LongClick;
 
         public bool HasOnClickListeners => click != null || clickListener != null;
 
@@ -91,13 +89,6 @@ namespace Android.Views
             if (click != null) { click(this, EventArgs.Empty); return true; }
             if (clickListener != null) { clickListener.OnClick(this); return true; }
             return false;
-        }
-
-        public bool PerformLongClick()
-        {
-            if (LongClick == null) return false;
-            LongClick(this, new LongClickEventArgs(true));
-            return true;
         }
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
@@ -150,11 +141,7 @@ namespace Android.Views
         public T FindViewById<T>(int id) where T : View => FindViewById(id) as T;
 
         public void SetBackgroundColor(Android.Graphics.Color color) => BackgroundColor = color.ToArgb();
-        public void SetBackgroundResource(int resid) { }
-        public void SetOnTouchListener(IOnTouchListener listener) => Touch += (s, e) => e.Handled = listener.OnTouch(this, e.Event);
         public void Invalidate() { }
-        public void RequestLayout() { }
-        public bool Post(Action action) { Device.Current.Ui.Post(_ => action(), null); return true; }
 
         /// <summary>How the screen names this kind of view.</summary>
         internal virtual string Kind => GetType().Name;
@@ -164,11 +151,6 @@ namespace Android.Views
         public interface IOnClickListener
         {
             void OnClick(View v);
-        }
-
-        public interface IOnTouchListener
-        {
-            bool OnTouch(View v, MotionEvent e);
         }
 
         public class FocusChangeEventArgs : EventArgs
@@ -182,12 +164,6 @@ namespace Android.Views
             public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
             public bool Handled { get; set; }
             public MotionEvent Event { get; }
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
         }
     }
 
@@ -338,6 +314,5 @@ namespace Android.Views
     {
         public SoftInput SoftInputMode { get; private set; }
         public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-        public void AddFlags(int flags) { }
     }
 }

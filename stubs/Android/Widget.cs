@@ -60,12 +60,6 @@ namespace Android.Widget
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class Button : TextView
     {
         public Button(Context context) : base(context) { }
@@ -125,18 +119,11 @@ namespace Android.Widget
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
         public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public void SetImageResource(int resId) { }
-        public void SetImageBitmap(Android.Graphics.Bitmap bitmap) { }
     }
 
     public class ImageButton : ImageView
@@ -149,7 +136,6 @@ namespace Android.Widget
     {
         public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public bool Indeterminate { get; set; } = true;
     }
 
     public class FrameLayout : ViewGroup
@@ -366,8 +352,6 @@ namespace Android.Widget
 
         /// <summary>The row a touch at this height falls on: rows are 100 units tall.</summary>
         public int PointToPosition(int x, int y) => y < 0 || y / 100 >= ChildCount ? -1 : y / 100;
-
-        public int FirstVisiblePosition => 0;
 
         internal bool PerformItemClick(int position)
         {

@@ -373,16 +373,6 @@ namespace GarvaTra.Stubs.Android
             return true;
         }
 
-        public void UnbindService(IServiceConnection connection) => Ui.Post(_ =>
-        {
-            foreach (var b in bindings.Where(b => b.connection == connection).ToList())
-            {
-                bindings.Remove(b);
-                b.service.OnUnbind(null);
-                connection.OnServiceDisconnected(new ComponentName(Table.PackageName, b.service.GetType().FullName));
-            }
-        }, null);
-
         public T RunningService<T>() where T : Service => services.Values.OfType<T>().FirstOrDefault();
 
         #endregion

@@ -25,7 +25,6 @@ namespace GarvaTra.Stubs.Android
         readonly Dictionary<int, (string kind, string name)> names = new Dictionary<int, (string, string)>();
         readonly Dictionary<string, string> strings = new Dictionary<string, string>();
         readonly Dictionary<string, string> colors = new Dictionary<string, string>();
-        readonly Dictionary<string, string[]> arrays = new Dictionary<string, string[]>();
 
         public string Root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public string PackageName { get; } = "garvatra.droid";
@@ -50,7 +49,6 @@ namespace GarvaTra.Stubs.Android
                         var name = (string)e.Attribute("name");
                         if (e.Name == "string") strings[name] = e.Value;
                         else if (e.Name == "color") colors[name] = e.Value;
-                        else if (e.Name == "string-array") arrays[name] = e.Elements("item").Select(i => i.Value).ToArray();
                     }
             var manifest = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
             if (File.Exists(manifest))
@@ -89,8 +87,6 @@ namespace GarvaTra.Stubs.Android
             var name = NameOf(id, "String");
             return strings.TryGetValue(name, out var s) ? s : throw new global::Android.Content.Res.Resources.NotFoundException($"no string \"{name}\" in Resources/values");
         }
-
-        public string[] StringArray(int id) => arrays.TryGetValue(NameOf(id, "Array"), out var a) ? a : new string[0];
 
         public global::Android.Graphics.Color Color(int id)
         {
