@@ -188,7 +188,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 			}
 
 			// The driver actions appear only for a plain booking view whose status is not
-			// completed, left premises or passenger on board.
+			// completed or passenger on board.
 			var isActionable = !IsCancellation && !IsConfirmation && !IsAlert && Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.Complete &&
 				                         Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.PassengerOnBoard;
 			
