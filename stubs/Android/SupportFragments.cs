@@ -103,7 +103,6 @@ namespace Android.Support.V4.App
         public string Tag { get; internal set; }
         public int Id => containerId;
         public bool IsAdded => FragmentManager != null && FragmentManager.IsAdded(this);
-        public bool IsResumed => state == FragmentState.Resumed;
         public bool IsHidden { get; internal set; }
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.IsShown;
         public LayoutInflater LayoutInflater => new LayoutInflater(Activity);
@@ -202,7 +201,6 @@ namespace Android.Support.V4.App
         }
 
         FragmentActivity Host => activity ?? parent.Activity;
-        public IList<Fragment> Fragments => added.ToList();
         public int BackStackEntryCount => backStack.Count;
         internal bool IsAdded(Fragment f) => added.Contains(f);
 

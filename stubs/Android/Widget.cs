@@ -511,15 +511,6 @@ namespace Android.Widget
             }
         }
 
-        /// <summary>The row index of each group, in the rows laid out.</summary>
-        internal int GroupRow(int groupPosition)
-        {
-            int row = 0;
-            for (int g = 0; g < groupPosition; g++)
-                row += 1 + (IsGroupExpanded(g) ? adapter.GetChildrenCount(g) : 0);
-            return row;
-        }
-
         internal override string State => adapter == null ? "(no adapter)" : $"({adapter.GroupCount} groups)";
 
         public class GroupClickEventArgs : EventArgs

@@ -145,11 +145,6 @@ namespace GarvaTra.Stubs.Android
             Event($"notification: \"{notification.Title}\"" + (string.IsNullOrEmpty(notification.Text) ? "" : $" \"{notification.Text}\""));
         }
 
-        public void CancelNotification(int id)
-        {
-            lock (notifications) notifications.RemoveAll(n => n.id == id);
-        }
-
         internal List<Notification> Notifications
         {
             get { lock (notifications) return notifications.Select(n => n.notification).ToList(); }

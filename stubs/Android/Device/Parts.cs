@@ -205,8 +205,6 @@ namespace GarvaTra.Stubs.Android
             lock (alarms) alarms.Remove(operation);
         }
 
-        public int AlarmCount { get { lock (alarms) return alarms.Count; } }
-
         public void Advance(long milliseconds)
         {
             System.Threading.Interlocked.Add(ref advanced, milliseconds);
