@@ -172,16 +172,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
             UpdateModel();
             try
             {
-                var address = await lookup();
-                Model.BuildingIdentifier = address.Building.TrimOrDefault();
-                Model.Address1 = address.Street.TrimOrDefault();
-                Model.Address2 = "";
-                Model.City = address.Town.TrimOrDefault();
-                Model.County = address.County.TrimOrDefault();
-                Model.PostCode = address.PostCode.TrimOrDefault();
-                Model.Lat = address.Lat;
-                Model.Lng = address.Lng;
-                UpdateForm();
+                Fill(await lookup());
             }
             catch (Exception)
             {
@@ -192,15 +183,23 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 
         void ClearForm()
         {
-            Model.BuildingIdentifier = "";
-            Model.Address1 = "";
-            Model.Address2 = "";
-            Model.City = "";
-            Model.County = "";
-            Model.PostCode = "";
             Model.Notes = "";
-            Model.Lat = 0;
-            Model.Lng = 0;
+            Fill(new GarvaTra.Core.Models.Address());
+        }
+
+        /// <summary>
+        /// The model and the fields take the address found; it has no second line.
+        /// </summary>
+        void Fill(GarvaTra.Core.Models.Address address)
+        {
+            Model.BuildingIdentifier = address.Building.TrimOrDefault();
+            Model.Address1 = address.Street.TrimOrDefault();
+            Model.Address2 = "";
+            Model.City = address.Town.TrimOrDefault();
+            Model.County = address.County.TrimOrDefault();
+            Model.PostCode = address.PostCode.TrimOrDefault();
+            Model.Lat = address.Lat;
+            Model.Lng = address.Lng;
             UpdateForm();
         }
 
