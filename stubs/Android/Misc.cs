@@ -59,10 +59,10 @@ namespace Android.Net
         public bool IsConnected => true;
     }
 
-    /// <summary>The device is online.</summary>
+    /// <summary>The device is online unless it was started offline; then it has no active network.</summary>
     public class ConnectivityManager : Java.Lang.Object
     {
-        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
+        public NetworkInfo ActiveNetworkInfo => Device.Current.Offline ? null : new NetworkInfo();
     }
 }
 

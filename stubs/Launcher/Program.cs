@@ -6,8 +6,9 @@
  *   dotnet run --project stubs/Launcher [-- --data DIR] [--offline]
  *
  * DIR keeps the server's state (DIR/server) and the phone's data (DIR/phone); a start on the same
- * DIR finds both again. Without --data a new directory is made. With --offline the phone's
- * requests reach no server (the proxy points at a closed port), as with a lost connection.
+ * DIR finds both again. Without --data a new directory is made. With --offline the phone has no
+ * active network and its requests reach no server (the proxy points at a closed port), as with a
+ * lost connection.
  */
 using System;
 using System.IO;
@@ -32,11 +33,13 @@ namespace GarvaTra.Stubs.Launcher
             using (var server = ApiServer.ApiServer.Start(Path.Combine(data, "server")))
             {
                 server.UseForThisProcess();
-                if (Array.IndexOf(args, "--offline") >= 0)
+                var offline = Array.IndexOf(args, "--offline") >= 0;
+                if (offline)
                     WebRequest.DefaultWebProxy = new WebProxy(ClosedPort());
                 var device = Device.Start(new DeviceOptions
                 {
                     DataDirectory = Path.Combine(data, "phone"),
+                    Offline = offline,
                     ResourceClasses = new[] { typeof(Droid.CustomerApp.Resource), typeof(Droid.Common.Resource) },
                     Assemblies = new[] { typeof(Droid.CustomerApp.Resource).Assembly, typeof(Droid.Common.Resource).Assembly }
                 });

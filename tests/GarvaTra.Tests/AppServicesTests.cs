@@ -57,17 +57,6 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
-        public void TokenRefresh_RunsTheRegistrationAgain()
-        {
-            Droid.CustomerApp.Services.IIDRegistrationHelper.registrationBroadcastReceiver = new Droid.CustomerApp.GCM.RegBroadcastReceiver();
-            device.Ui.Invoke(() => new Droid.CustomerApp.Services.IIDListenerService().OnTokenRefresh());
-            device.Settle();
-            var prefs = device.Preferences(device.Table.PackageName + "_preferences");
-            Assert.Equal(device.Gcm.InstanceId, prefs.GetString("InstanceIdKey", null));
-            Assert.Equal(device.Gcm.Token("YOUR_GCM_SENDER_ID", "GCM"), prefs.GetString("GCMRegId", null));
-        }
-
-        [Fact]
         public void OfferJobDirectly_OnlyScreenOnUnlockedAndTheBookingActivityActiveOnTop()
         {
             device.Run("fragment GarvaTra.Droid.Common.Fragments.UI.DateSelection.DateSelectionFragment");

@@ -26,7 +26,7 @@ namespace GarvaTra.Tests
                 SignInTests.SignIn(phone);
                 phone.Run(Booking);
                 Assert.Contains("locLabel TextView \"You are at 53.7951, -1.5476\"", phone.Run("location 53.7951 -1.5476"));
-                var prefs = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(phone.DataDirectory, "phone", "shared_prefs")).Single()));
+                var prefs = phone.Preferences();
                 Assert.Equal(53.7951, (double)prefs["LastKnownLocation_lat"], 4);
                 Assert.Contains("editTextStreet EditText \"New Station Street\"", phone.Run("click btnLocation"));
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -69,6 +70,10 @@ namespace GarvaTra.Tests
         /// <summary>The stand-in server's state as it is saved now.</summary>
         public Newtonsoft.Json.Linq.JObject ServerState() =>
             Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(DataDirectory, "server", "state.json")));
+
+        /// <summary>The app's shared preferences as they are saved now.</summary>
+        public Newtonsoft.Json.Linq.JObject Preferences() =>
+            Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(DataDirectory, "phone", "shared_prefs")).Single()));
 
         /// <summary>The server's account with this e-mail, or null.</summary>
         public Newtonsoft.Json.Linq.JToken Account(string email) =>

@@ -42,7 +42,7 @@ namespace GarvaTra.Tests
             using (var phone = new Phone())
             {
                 SignInTests.SignIn(phone);
-                var prefs = JObject.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(phone.DataDirectory, "phone", "shared_prefs")).Single()));
+                var prefs = phone.Preferences();
                 var account = phone.Account(ServerFixture.Passenger);
                 Assert.Equal((string)prefs["InstanceIdKey"], (string)account["InstanceId"]);
                 Assert.Equal((string)prefs["GCMRegId"], (string)account["DeviceToken"]);
@@ -56,6 +56,21 @@ namespace GarvaTra.Tests
                     var log = File.ReadAllText(Path.Combine(phone.DataDirectory, "phone", "log.txt"));
                     Assert.Single(log.Split('\n'), l => l.Contains("GCM Registration Token received"));
                 }
+            }
+        }
+
+        [Fact]
+        public void TokenRefresh_SendsTheNewTokenToTheServer()
+        {
+            using (var phone = new Phone())
+            {
+                SignInTests.SignIn(phone);
+                var token = (string)phone.Account(ServerFixture.Passenger)["DeviceToken"];
+                phone.Run("tokenrefresh");
+                var refreshed = (string)phone.Account(ServerFixture.Passenger)["DeviceToken"];
+                Assert.NotEqual(token, refreshed);
+                var prefs = phone.Preferences();
+                Assert.Equal((string)prefs["GCMRegId"], refreshed);
             }
         }
 

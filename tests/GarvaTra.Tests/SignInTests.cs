@@ -37,6 +37,17 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
+        public void SignIn_Offline_AsksForAConnection()
+        {
+            using (var phone = new Phone(offline: true))
+            {
+                var screen = SignIn(phone);
+                Assert.StartsWith("== LoginActivity", screen);
+                Assert.Contains("toast: \"Please check you have an active internet connection\"", screen);
+            }
+        }
+
+        [Fact]
         public void SignIn_Driver_RefusedForLackingThePassengerRole()
         {
             using (var phone = new Phone())

@@ -1,7 +1,7 @@
 /*
  * Part of the stand-in Android device: the commands a person gives the phone, one a line (the
  * launcher's table: type, click, check, select, menu, nav, swipe, drag, date, time, back, push,
- * location, tap, js, advance, start, fragment, wait). Each runs on the UI thread; then the device
+ * location, tap, js, advance, start, fragment, tokenrefresh, wait). Each runs on the UI thread; then the device
  * waits for the app to settle and the screen is read.
  */
 using System;
@@ -152,7 +152,12 @@ namespace GarvaTra.Stubs.Android
                     OnUi(Back);
                     break;
                 case "push":
-                    Push(Values(args));
+                    var data = Values(args);
+                    CallAppService<global::Android.Gms.Gcm.GcmListenerService>(service => service.OnMessageReceived("gcm", data));
+                    break;
+                case "tokenrefresh":
+                    Gcm.RefreshTokens();
+                    CallAppService<global::Android.Gms.Gcm.Iid.InstanceIDListenerService>(service => service.OnTokenRefresh());
                     break;
                 case "location":
                     Need(args, 2, "location LAT LNG");
@@ -322,20 +327,20 @@ namespace GarvaTra.Stubs.Android
             });
         }
 
-        /// <summary>A GCM message reaches the app's listener service on a worker thread.</summary>
-        void Push(Bundle data)
+        /// <summary>Play Services calls the app's service of this kind on a worker thread (a push, a token refresh).</summary>
+        void CallAppService<T>(Action<T> call) where T : global::Android.App.Service
         {
-            var type = AppTypes.FirstOrDefault(t => typeof(global::Android.Gms.Gcm.GcmListenerService).IsAssignableFrom(t) && !t.IsAbstract)
-                ?? throw new CommandException("the app has no GCM listener service");
-            global::Android.Gms.Gcm.GcmListenerService service = null;
+            var type = AppTypes.FirstOrDefault(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract)
+                ?? throw new CommandException($"the app has no {typeof(T).Name}");
+            T service = null;
             OnUi(() =>
             {
-                service = (global::Android.Gms.Gcm.GcmListenerService)Activator.CreateInstance(type);
+                service = (T)Activator.CreateInstance(type);
                 service.OnCreate();
             });
             using (UiThread.Background())
             {
-                try { service.OnMessageReceived("gcm", data); }
+                try { call(service); }
                 catch (Exception ex) { ReportCrash(ex); }
             }
         }

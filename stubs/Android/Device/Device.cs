@@ -25,6 +25,8 @@ namespace GarvaTra.Stubs.Android
         public Type[] ResourceClasses = new Type[0];
         /// <summary>The app's assemblies: activities, receivers and services are looked up there.</summary>
         public Assembly[] Assemblies = new Assembly[0];
+        /// <summary>No active network, as on a phone without a connection.</summary>
+        public bool Offline;
     }
 
     public partial class Device
@@ -58,6 +60,7 @@ namespace GarvaTra.Stubs.Android
         public bool ScreenOn { get; set; } = true;
         public bool ScreenLocked { get; set; }
         public bool Killed { get; private set; }
+        public bool Offline { get; }
         public IReadOnlyList<Activity> Activities => stack;
         public Activity Top => stack.LastOrDefault();
 
@@ -65,6 +68,7 @@ namespace GarvaTra.Stubs.Android
         {
             DataDirectory = Path.GetFullPath(options.DataDirectory);
             Directory.CreateDirectory(DataDirectory);
+            Offline = options.Offline;
             Assemblies = options.Assemblies;
             Ui = new UiThread();
             Ui.Unhandled += ReportCrash;
@@ -78,12 +82,14 @@ namespace GarvaTra.Stubs.Android
 
         /// <summary>
         /// Starts the device on a data directory: the app's files and Environment.SpecialFolder.Personal
-        /// are kept there, and the app's resource ids are brought up to date.
+        /// (its "files" folder, as the app's own files folder on Android) are kept there, and the app's
+        /// resource ids are brought up to date.
         /// </summary>
         public static Device Start(DeviceOptions options)
         {
             current = new Device(options);
             Environment.SetEnvironmentVariable("HOME", current.DataDirectory);
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(Path.Combine(current.DataDirectory, "files")).FullName);
             // The phone is set up for the UK.
             var locale = System.Globalization.CultureInfo.GetCultureInfo("en-GB");
             System.Globalization.CultureInfo.DefaultThreadCurrentCulture = locale;

@@ -292,6 +292,17 @@ namespace GarvaTra.Stubs.Android
 
         public string Token(string authorizedEntity, string scope) =>
             Get($"token:{authorizedEntity}:{scope}", () => InstanceId + ":" + Convert.ToBase64String(Guid.NewGuid().ToByteArray()).TrimEnd('='));
+
+        /// <summary>The tokens handed out are dropped: the next ask gets a new one, for the same instance id.</summary>
+        public void RefreshTokens()
+        {
+            lock (values)
+            {
+                foreach (var key in values.Keys.Where(k => k.StartsWith("token:")).ToList())
+                    values.Remove(key);
+                File.WriteAllText(path, JsonSerializer.Serialize(values));
+            }
+        }
     }
 }
 
