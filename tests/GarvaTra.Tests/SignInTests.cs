@@ -70,7 +70,10 @@ namespace GarvaTra.Tests
 
                 File.Delete(Path.Combine(first.DataDirectory, "server", "state.json"));
                 using (var forgotten = new Phone(first.DataDirectory))
+                {
                     Assert.StartsWith("== LoginActivity", forgotten.Screen);
+                    Assert.DoesNotContain("menu:", forgotten.Screen);
+                }
             }
         }
 

@@ -204,11 +204,12 @@ namespace GarvaTra.Droid.CustomerApp.Bases
 		#region Options menu
 
 		/// <summary>
-		/// Signed in, the menu offers the profile, the password and signing out.
+		/// Signed in, the menu offers the profile, the password and signing out; the login screen,
+		/// which may still hold a token the server refused, offers none of them.
 		/// </summary>
 		public override bool OnCreateOptionsMenu(IMenu menu)
 		{
-			if (!string.IsNullOrEmpty(GarvaTraPreferences.AuthToken))
+			if (!(this is LoginActivity) && !string.IsNullOrEmpty(GarvaTraPreferences.AuthToken))
 			{
 				menu.Add(0, Resource.Id.menu_edit_profile, 0, "Edit Profile");
 				menu.Add(0, Resource.Id.menu_edit_password, 1, "Change Password");
