@@ -84,6 +84,21 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
+        public void PushedTimeOut_EndsTheFormsWaitOnce()
+        {
+            using (var phone = new Phone())
+            {
+                var booking = BookFromTheForm(phone);
+                booking["BookingResponseStatus"] = 4;
+                var file = Path.Combine(phone.DataDirectory, "timeout.json");
+                File.WriteAllText(file, booking.ToString());
+                var timedOut = phone.Run("push type=User_JobTimedOut cabBookingResponse=@" + file, "advance 25");
+                Assert.Single(timedOut.Split('\n'), l => l.Contains("modalHeader TextView \"Sorry! No Drivers Available.\""));
+                Assert.DoesNotContain("Looking for cabs", timedOut);
+            }
+        }
+
+        [Fact]
         public void JobAccepted_NotOnTop_NotificationTapOpensTheConfirmation()
         {
             using (var phone = new Phone())

@@ -3,7 +3,8 @@ using Android.Content;
 namespace GarvaTra.Droid.CustomerApp.Receivers
 {
 	/// <summary>
-	/// The booking terminator's alarm: the open request has waited long enough for a driver.
+	/// The booking terminator's alarm, or the server's pushed time-out: the open request has waited
+	/// long enough for a driver.
 	/// </summary>
 	[BroadcastReceiver]
 	public class BookingTerminatorReceiver : BroadcastReceiver
@@ -12,7 +13,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
 		{
 			var service = AppGarvaTra.Current.RemoteMessageService;
 			if (service != null)
-				service.TerminateBooking();
+				service.TerminateBooking(intent.Action == "com.norveza.cabgocustomer.JobTimeOut");
 		}
 	}
 }

@@ -90,20 +90,23 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 		}
 
 		CabBookingResponse openBooking;
+		bool openBookingTimedOut;
 		bool terminatorBound;
 
 		/// <summary>
 		/// Gives an open booking request AppConstants.BookingTerminatorTimeout to find a driver; a
 		/// BookingTerminatorEventArgs (an outcome shown) stops the wait, else JobOfferTimeout is
-		/// raised while the request is still open.
+		/// raised while the request is still open. The server's pushed time-out ends it too.
 		/// </summary>
 		public void StartBookingTerminator(CabBookingResponse booking)
 		{
 			openBooking = booking;
+			openBookingTimedOut = false;
 			if (!terminatorBound)
 			{
 				terminatorBound = true;
 				AppGarvaTra.Current.EventAggregator.Register<BookingTerminatorEventArgs>(e => CancelBookingTerminator());
+				RegisterReceiver(new GarvaTra.Droid.CustomerApp.Receivers.BookingTerminatorReceiver(), new IntentFilter("com.norveza.cabgocustomer.JobTimeOut"));
 			}
 			var alarmManager = (AlarmManager)GetSystemService(AlarmService);
 			alarmManager.Set(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + GarvaTra.Core.Constants.AppConstants.BookingTerminatorTimeout, BookingTerminatorIntent());
@@ -111,6 +114,8 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 
 		void CancelBookingTerminator()
 		{
+			openBooking = null;
+			openBookingTimedOut = false;
 			((AlarmManager)GetSystemService(AlarmService)).Cancel(BookingTerminatorIntent());
 		}
 
@@ -119,10 +124,20 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 			return PendingIntent.GetBroadcast(this, 0, new Intent(this, typeof(GarvaTra.Droid.CustomerApp.Receivers.BookingTerminatorReceiver)), 0);
 		}
 
-		public void TerminateBooking()
+		/// <summary>
+		/// Raises JobOfferTimeout while the request is open. A pushed time-out (timedOut) arrives with
+		/// the request already closed by the GCM listener, so a request the terminator still waits on
+		/// is opened again for the handler to end: now, or when the terminator fires if no screen
+		/// listens yet.
+		/// </summary>
+		public void TerminateBooking(bool timedOut)
 		{
-			if (AppGarvaTra.Current.HasOpenRequest && JobOfferTimeout != null)
+			openBookingTimedOut |= timedOut && openBooking != null;
+			if ((AppGarvaTra.Current.HasOpenRequest || openBookingTimedOut) && JobOfferTimeout != null)
+			{
+				AppGarvaTra.Current.HasOpenRequest = true;
 				JobOfferTimeout(this, new JobOfferTimeoutEventArgs(openBooking));
+			}
 		}
 
 		public void StartTerminationAlarm()
