@@ -57,9 +57,9 @@ namespace GarvaTra.Droid.CustomerApp
                     txtPickUp.Text = string.Format("{0}{1}{2}{3}", bookingResponse.CabBookingRequest.PickUpAddress.Street + "\n", bookingResponse.CabBookingRequest.PickUpAddress.Town + "\n", bookingResponse.CabBookingRequest.PickUpAddress.County + "\n", bookingResponse.CabBookingRequest.PickUpAddress.PostCode + "\n");
                     txtName.Text = bookingResponse.ProfileDriverInfoResponse.FirstName;
                     txtPlate.Text = bookingResponse.ProfileDriverInfoResponse.BadgeNumber;
-                    // The parts are joined with no separator, e.g. "Red" "Ford" "Focus" becomes
-                    // "RedFordFocus".
-                    txtVehicle.Text = string.Format("{0}{1}{2}", bookingResponse.ProfileDriverInfoResponse.VehicleColour, bookingResponse.ProfileDriverInfoResponse.VehicleMake, bookingResponse.ProfileDriverInfoResponse.VehicleModel);
+                    // The parts are joined with spaces, e.g. "Red" "Ford" "Focus" becomes
+                    // "Red Ford Focus".
+                    txtVehicle.Text = string.Format("{0} {1} {2}", bookingResponse.ProfileDriverInfoResponse.VehicleColour, bookingResponse.ProfileDriverInfoResponse.VehicleMake, bookingResponse.ProfileDriverInfoResponse.VehicleModel);
                     txtVehicleReg.Text = bookingResponse.ProfileDriverInfoResponse.VehicleReg;
                 }
 

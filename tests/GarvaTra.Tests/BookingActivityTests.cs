@@ -63,7 +63,7 @@ namespace GarvaTra.Tests
                 Assert.StartsWith("== BookingConfirmationActivity", confirmation);
                 Assert.Contains("txtName TextView \"Bob\"", confirmation);
                 Assert.Contains("txtPlate TextView \"B1234\"", confirmation);
-                Assert.Contains("txtVehicle TextView \"SilverToyotaPrius\"", confirmation);
+                Assert.Contains("txtVehicle TextView \"Silver Toyota Prius\"", confirmation);
                 Assert.Contains("txtVehicleReg TextView \"YK19 ABC\"", confirmation);
                 Assert.Contains("[marker \"Park Row\"", confirmation);
                 Assert.DoesNotContain("No Drivers Available", phone.Run("advance 21"));

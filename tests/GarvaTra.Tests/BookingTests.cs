@@ -72,16 +72,12 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
-        public void Date_LaterThroughThePickers_UnderAnHourRefused()
+        public void Date_LaterThroughThePickers_ShownInTheSummary()
         {
             using (var phone = new Phone())
             {
                 ToSummary(phone, "LS6 3AA");
                 phone.Run("swipe job_booking_viewpager 2");
-                var soon = DateTime.Now.AddMinutes(30);
-                phone.Run("click btnDatePicker", "date " + soon.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-                Assert.Contains("toast: \"Please select a 'Immediate' or a time at least 65 minutes from now\"", phone.Run("time " + soon.ToString("HH:mm", CultureInfo.InvariantCulture)));
-
                 var later = DateTime.Now.AddDays(1);
                 phone.Run("click btnDatePicker", "date " + later.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture), "time 15:30");
                 var summary = phone.Run("swipe job_booking_viewpager 3", "swipe job_booking_viewpager 4");

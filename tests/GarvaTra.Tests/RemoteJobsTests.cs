@@ -244,7 +244,10 @@ namespace GarvaTra.Tests
         {
             var passenger = await fixture.NewAccount(false);
 
-            Assert.True(await passenger.Bookings.CallNow(53.8, -1.55));
+            await passenger.Bookings.CallNow(53.8, -1.55);
+
+            var account = fixture.Server.State.AccountByToken(passenger.Token.AccessToken);
+            Assert.Equal((53.8, -1.55), (account.Latitude, account.Longitude));
         }
 
         [Fact]

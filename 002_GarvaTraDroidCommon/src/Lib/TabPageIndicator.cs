@@ -67,17 +67,20 @@ namespace GarvaTra.Droid.Common.Lib
 
         public void OnPageScrollStateChanged(int state)
         {
-            listener?.OnPageScrollStateChanged(state);
+            if (listener != null)
+                listener.OnPageScrollStateChanged(state);
         }
 
         public void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels)
         {
-            listener?.OnPageScrolled(position, positionOffset, positionOffsetPixels);
+            if (listener != null)
+                listener.OnPageScrolled(position, positionOffset, positionOffsetPixels);
         }
 
         public void OnPageSelected(int position)
         {
-            listener?.OnPageSelected(position);
+            if (listener != null)
+                listener.OnPageSelected(position);
         }
     }
 }

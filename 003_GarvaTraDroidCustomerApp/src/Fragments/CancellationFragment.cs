@@ -10,9 +10,20 @@ namespace GarvaTra.Droid.CustomerApp.Fragments
 	{
 		public const string CancelBookingNoticeArg = "arg_CancelBookingNotice";
 
-		protected override int Layout => Resource.Layout.f_cancellation;
-		protected override int MessageView => Resource.Id.cancellation_street;
-		protected override string Argument => CancelBookingNoticeArg;
+		protected override int Layout
+		{
+			get { return Resource.Layout.f_cancellation; }
+		}
+
+		protected override int MessageView
+		{
+			get { return Resource.Id.cancellation_street; }
+		}
+
+		protected override string Argument
+		{
+			get { return CancelBookingNoticeArg; }
+		}
 
 		protected override string Message(CancelBookingNotice notice)
 		{

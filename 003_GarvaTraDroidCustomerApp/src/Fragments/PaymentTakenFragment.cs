@@ -10,9 +10,20 @@ namespace GarvaTra.Droid.CustomerApp.Fragments
 	{
 		public const string CabBookingResponseArg = "arg_CabBookingResponse";
 
-		protected override int Layout => Resource.Layout.f_paymenttaken;
-		protected override int MessageView => Resource.Id.paymenttaken_message;
-		protected override string Argument => CabBookingResponseArg;
+		protected override int Layout
+		{
+			get { return Resource.Layout.f_paymenttaken; }
+		}
+
+		protected override int MessageView
+		{
+			get { return Resource.Id.paymenttaken_message; }
+		}
+
+		protected override string Argument
+		{
+			get { return CabBookingResponseArg; }
+		}
 
 		protected override string Message(CabBookingResponse booking)
 		{

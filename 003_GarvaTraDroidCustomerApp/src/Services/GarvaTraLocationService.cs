@@ -71,7 +71,8 @@ namespace GarvaTra.Droid.CustomerApp.Services
 
         public override void OnDestroy()
         {
-            googleApiClient?.Disconnect();
+            if (googleApiClient != null)
+                googleApiClient.Disconnect();
             base.OnDestroy();
         }
 
