@@ -13,7 +13,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
 		{
 			var service = AppGarvaTra.Current.RemoteMessageService;
 			if (service != null)
-				service.TerminateBooking(intent.Action == "com.norveza.cabgocustomer.JobTimeOut");
+				service.TerminateBooking(intent.Action == GarvaTra.Droid.Common.Receivers.PasengerRecieverTypes.JobTimeOut);
 		}
 	}
 }

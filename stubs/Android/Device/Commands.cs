@@ -1,8 +1,8 @@
 /*
  * Part of the stand-in Android device: the commands a person gives the phone, one a line (the
  * launcher's table: type, click, check, select, menu, nav, swipe, drag, date, time, back, push,
- * location, tap, js, advance, start, fragment, tokenrefresh, wait). Each runs on the UI thread; then the device
- * waits for the app to settle and the screen is read.
+ * location, tap, js, advance, start, fragment, tokenrefresh, wait). Each runs on the UI thread;
+ * then the device waits for the app to settle and the screen is read.
  */
 using System;
 using System.Collections.Generic;

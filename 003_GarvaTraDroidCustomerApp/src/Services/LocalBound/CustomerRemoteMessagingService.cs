@@ -106,7 +106,7 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 			{
 				terminatorBound = true;
 				AppGarvaTra.Current.EventAggregator.Register<BookingTerminatorEventArgs>(e => CancelBookingTerminator());
-				RegisterReceiver(new GarvaTra.Droid.CustomerApp.Receivers.BookingTerminatorReceiver(), new IntentFilter("com.norveza.cabgocustomer.JobTimeOut"));
+				RegisterReceiver(new GarvaTra.Droid.CustomerApp.Receivers.BookingTerminatorReceiver(), new IntentFilter(GarvaTra.Droid.Common.Receivers.PasengerRecieverTypes.JobTimeOut));
 			}
 			var alarmManager = (AlarmManager)GetSystemService(AlarmService);
 			alarmManager.Set(AlarmType.ElapsedRealtimeWakeup, SystemClock.ElapsedRealtime() + GarvaTra.Core.Constants.AppConstants.BookingTerminatorTimeout, BookingTerminatorIntent());
