@@ -62,15 +62,18 @@ namespace GarvaTra.Tests
         [Fact]
         public void TokenRefresh_SendsTheNewTokenToTheServer()
         {
-            using (var phone = new Phone())
+            using (var first = new Phone())
             {
-                SignInTests.SignIn(phone);
-                var token = (string)phone.Account(ServerFixture.Passenger)["DeviceToken"];
-                phone.Run("tokenrefresh");
-                var refreshed = (string)phone.Account(ServerFixture.Passenger)["DeviceToken"];
-                Assert.NotEqual(token, refreshed);
-                var prefs = phone.Preferences();
-                Assert.Equal((string)prefs["GCMRegId"], refreshed);
+                SignInTests.SignIn(first);
+                first.Quit();
+                var token = (string)first.Account(ServerFixture.Passenger)["DeviceToken"];
+                using (var phone = new Phone(first.DataDirectory))
+                {
+                    phone.Run("tokenrefresh", "wait 1000");
+                    var refreshed = (string)phone.Account(ServerFixture.Passenger)["DeviceToken"];
+                    Assert.NotEqual(token, refreshed);
+                    Assert.Equal((string)phone.Preferences()["GCMRegId"], refreshed);
+                }
             }
         }
 

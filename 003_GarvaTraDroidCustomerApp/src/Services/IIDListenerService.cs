@@ -13,8 +13,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
         public override void OnTokenRefresh()
         {
             // Fetch updated Instance ID token and notify the app server
-            var intent = new Intent(Application.Context, typeof(RegistrationIntentService));
-            Application.Context.StartService(intent);
+            IIDRegistrationHelper.InitGCMServices(Application.Context);
         }
 
         void RefreshAllTokens()
