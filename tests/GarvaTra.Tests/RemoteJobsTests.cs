@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -160,6 +161,8 @@ namespace GarvaTra.Tests
             var local = await passenger.Bookings.GetBookingByGuid(response.CabBookingRequest.BookingIdGuid);
             Assert.True(local.PickupAddressId > 0);
             Assert.Equal("12 Park Row", local.PickupAddress.Street);
+            Assert.Equal(BookingResponseStatus.DriversAvailable, local.GetCabBookingResponse().BookingResponseStatus);
+            Assert.Equal(local.BookingGuid, local.GetCabBookingResponse().CabBookingRequest.BookingIdGuid);
             var current = await passenger.Bookings.GetCurrentBooking();
             Assert.Equal(local.BookingGuid, current.CabBookingRequest.BookingIdGuid);
             Assert.Equal("Pat Rider", current.CabBookingRequest.CustomerName);
@@ -326,6 +329,7 @@ namespace GarvaTra.Tests
         public async Task RegisterNotificationsToken_ThenRegisteredForThatInstanceOnly()
         {
             var driver = await fixture.NewAccount(true);
+            await driver.Drivers.SetDuty(true);
             Assert.False(await driver.Drivers.GetIsGCMRegistered());
 
             await driver.Drivers.RegisterNotificationsToken("device-token", SourceApp.Driver, MessageType.IIDGCMS, "iid-1");
@@ -333,6 +337,7 @@ namespace GarvaTra.Tests
             Assert.True(await driver.Drivers.GetIsGCMRegistered());
             Assert.True(await driver.Drivers.GetIsIIDGCMRegistered("iid-1"));
             Assert.False(await driver.Drivers.GetIsIIDGCMRegistered("iid-2"));
+            Assert.True(driver.Drivers.CurrentDuty);
         }
 
         [Fact]
@@ -395,7 +400,20 @@ namespace GarvaTra.Tests
             Assert.Equal(53.7985, location.lat);
             var address = await geocoder.GeocodeFormattedAddress("LS6 3AA");
             Assert.Equal(("Otley Road", " 3", "Leeds", "LS6 3AA"), (address.Street, address.Building, address.Town, address.PostCode));
-            var reverse = await geocoder.ReverseGeocodeAddress(53.7951, -1.5476);
+            // A decimal comma in the phone's culture still sends "53.7951,-1.5476".
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            Address reverse;
+            try
+            {
+                reverse = await geocoder.ReverseGeocodeAddress(53.7951, -1.5476);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal(("Leeds Station", "New Station Street"), (reverse.Building, reverse.Street));
             Assert.Null((await geocoder.GeocodeFormattedAddress("Nowhere Lane")).Street);
             await Assert.ThrowsAsync<InvalidOperationException>(() => geocoder.GeocodeAddress("Nowhere Lane"));
@@ -420,10 +438,21 @@ namespace GarvaTra.Tests
             session.Settings.AuthToken = "unknown";
             await Assert.ThrowsAsync<WebException>(() => session.Bookings.GetCurrentBooking());
 
-            var raised = 0;
+            int raised = 0, started = 0, ended = 0;
             session.Url.AuthenticationError += () => raised++;
+            session.Url.StartedRequest += () => started++;
+            session.Url.EndedRequest += () => ended++;
             Assert.Null(await session.Bookings.GetCurrentBooking());
             Assert.Equal(1, raised);
+            Assert.Equal((1, 1), (started, ended));
+
+            // With no reply, each status call answers false.
+            Assert.False(await session.Bookings.CancelBooking("x", "?"));
+            Assert.False(await session.Bookings.PassengerOnBoard("x"));
+            Assert.False(await session.Bookings.TakePayment("x", PaymentType.Cash, 1m));
+            Assert.False(await session.Bookings.ConfirmPreBooking("x"));
+            Assert.False(await session.Drivers.PassengerOnBoard("x"));
+            Assert.False(await session.Auth.UpdatePassword("a", "b"));
         }
 
         #endregion

@@ -38,8 +38,7 @@ namespace GarvaTra.Core.Extensions
         }
 
         /// <summary>
-        /// Only a WebException from EndGetResponse reaches the task; any other exception from the
-        /// callback leaves the task unfinished.
+        /// Any exception from EndGetResponse faults the task, so the task always finishes.
         /// </summary>
         public static Task<HttpWebResponse> GetResponseAsync(this HttpWebRequest request)
         {
@@ -55,7 +54,7 @@ namespace GarvaTra.Core.Extensions
                         var response = (HttpWebResponse)request.EndGetResponse(iar);
                         tcs.SetResult(response);
                     }
-                    catch (WebException exc) { tcs.SetException(exc); }
+                    catch (Exception exc) { tcs.SetException(exc); }
                 }, null);
             }
             catch (Exception exc)

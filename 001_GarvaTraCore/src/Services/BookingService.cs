@@ -49,12 +49,11 @@ namespace GarvaTra.Core.Services
 				BookingDate = bookingRequest.BookingDate,
 				PickupAddressId = pickupAddress.Id,
 				PickupAddress = pickupAddress,
-				PassengerName = bookingRequest.ProxyBooking_FirstName + bookingRequest.ProxyBooking_LastName,
+				PassengerName = (bookingRequest.ProxyBooking_FirstName + " " + bookingRequest.ProxyBooking_LastName).Trim(),
 				PassengerNumber = bookingRequest.ProxyBooking_Phone,
 				IsPassenger = true,
 				CreatedDate = DateTime.Now,
-				PreBookDate = bookingRequest.PreBookDate,
-				CabBookingResponseJson = JsonConvert.SerializeObject(bookingRequest)
+				PreBookDate = bookingRequest.PreBookDate
 			};
 			// The server response carries this request back, and UpdateBookingStatus finds the
 			// local row by this guid, so it must be set before the request is sent.
@@ -67,6 +66,9 @@ namespace GarvaTra.Core.Services
 
 			if (cabBookingResponse != null)
 			{
+				// The local row keeps the server's response, which GetCabBookingResponse reads back.
+				booking.CabBookingResponseJson = JsonConvert.SerializeObject(cabBookingResponse);
+				await dbSvc.Connection.UpdateAsync(booking);
 				ProcessBookingResponse(cabBookingResponse);
 
 				return cabBookingResponse;
@@ -210,10 +212,10 @@ namespace GarvaTra.Core.Services
 			var cancelResponse = await urlSvc.LoadUrlAsync<CancelBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/CancelBooking", s, true);
 
 			// Reads the "status" field of the JSON reply; only the exact string "success" counts
-			// as a successful cancellation.
-			var status = cancelResponse["status"];
+			// as a successful cancellation, and no reply or no status is a failure.
+			var status = cancelResponse != null ? cancelResponse["status"] : null;
 
-			var success = status.ToString() == "success";
+			var success = status != null && status.ToString() == "success";
 			// The local row is marked cancelled only after the server confirms, and a booking with
 			// no local row still reports success.
 			if (success)
@@ -354,7 +356,7 @@ namespace GarvaTra.Core.Services
 			var retJObj = await urlSvc.LoadUrlAsync<PassengerOnBoardRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/PassengerOnBoard", poSvc, true);
 
 			// The reply is treated as a JSON object whose "status" value must equal "success".
-			var success = retJObj["status"].ToString() == "success";
+			var success = retJObj != null && retJObj["status"] != null && retJObj["status"].ToString() == "success";
 
 			return success;
 		}
@@ -387,7 +389,7 @@ namespace GarvaTra.Core.Services
 			// type.
 			var retJObj = await urlSvc.LoadUrlAsync<TakePaymentRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/TakePayment", s, true);
 
-			var success = retJObj["status"].ToString() == "success";
+			var success = retJObj != null && retJObj["status"] != null && retJObj["status"].ToString() == "success";
 
 			return success;
 		}
@@ -410,8 +412,8 @@ namespace GarvaTra.Core.Services
 			};
 
 			var jParsed = await urlSvc.LoadUrlAsync<ConfirmPreBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/ConfirmPreBooking", s, true);
-			var status = jParsed["status"];
-			var success = status.ToString() == "success";
+			var status = jParsed != null ? jParsed["status"] : null;
+			var success = status != null && status.ToString() == "success";
 
 			return success ;
 		}

@@ -128,11 +128,8 @@ namespace GarvaTra.Core.Services
             var isGCMRegistered = await urlService.LoadUrlAsync<bool, bool>(
                 "https://system2.dispatch.example//api/cabgoapi/GetIsGCMRegistered");
 
-            // The registration result is written into CurrentDuty, overwriting the duty state that
-            // GetDuty and SetDuty keep there.
-            CurrentDuty = isGCMRegistered;
-
-            return CurrentDuty;
+            // CurrentDuty keeps the duty state that GetDuty and SetDuty set there.
+            return isGCMRegistered;
         }
 
         public async Task<bool> GetIsIIDGCMRegistered(string iid)
@@ -141,10 +138,7 @@ namespace GarvaTra.Core.Services
                 "https://system2.dispatch.example//api/cabgoapi/GetIsIIDGCMRegistered",
                 new IsIIDGCMRegisteredModel { InstanceId = iid });
 
-            // As in GetIsGCMRegistered, CurrentDuty is overwritten with the registration flag.
-            CurrentDuty = isIIDGCMRegistered;
-
-            return CurrentDuty;
+            return isIIDGCMRegistered;
         }
 
         public async Task<List<CreditActionResponse>> GetDriverCreditActions()
@@ -344,8 +338,9 @@ namespace GarvaTra.Core.Services
                 .Where(c => c.BookingGuid == bookingGuid)
                 .FirstOrDefaultAsync();
 
-            // FirstOrDefaultAsync yields null when no offer has this guid, and setting Declined
-            // then throws a NullReferenceException.
+            // FirstOrDefaultAsync yields null when no offer has this guid; nothing is updated then.
+            if (offer == null)
+                return 0;
             offer.Declined = true;
             // The offer is marked as declined rather than deleted, so OfferExists still finds it
             // and SaveJobOffer will not store it again.
@@ -380,8 +375,8 @@ namespace GarvaTra.Core.Services
                 "https://system2.dispatch.example//api/cabgoapi/PassengerOnBoard",
                 new PassengerOnBoardRequest { BookingId = bookingId });
 
-            //check if status is success
-            return request["status"].ToString() == "success";
+            //check if status is success; no reply or no status is a failure
+            return request != null && request["status"] != null && request["status"].ToString() == "success";
         }
 
         public async Task<List<RecentMessage>> GetRecentMessages()

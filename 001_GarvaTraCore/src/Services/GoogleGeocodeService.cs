@@ -12,7 +12,7 @@ namespace GarvaTra.Core.Services
         /// Region "gb" biases the results toward the United Kingdom; the {0} slot takes the already
         /// escaped address text.
         /// </summary>
-        const string geoCodeUrl = "http://maps.googleapis.com/maps/api/geocode/json?address={0}&region=gb";
+        const string geoCodeUrl = "https://maps.googleapis.com/maps/api/geocode/json?address={0}&region=gb";
 
         UrlService _urlService;
 
@@ -65,9 +65,10 @@ namespace GarvaTra.Core.Services
         public async Task<Address> ReverseGeocodeAddress(double lat, double lng)
         {
 
-            // Coordinates are sent through the same address query as "lat,lng" text; the reply's
-            // location is ignored, so Lat and Lng stay zero.
-            var results = await _urlService.LoadUrlAsync<GeocodeResults>(string.Format(geoCodeUrl, Uri.EscapeDataString(string.Format("{0},{1}",lat,lng))),false);
+            // Coordinates are sent through the same address query as "lat,lng" text, with a decimal
+            // point whatever the phone's culture; the reply's location is ignored, so Lat and Lng
+            // stay zero.
+            var results = await _urlService.LoadUrlAsync<GeocodeResults>(string.Format(geoCodeUrl, Uri.EscapeDataString(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}",lat,lng))),false);
 
             var addComp = results.results.First().address_components;
 

@@ -51,6 +51,17 @@ namespace GarvaTra.Core.Services
                 default:
                     request = HttpWebRequest.CreateHttp(new Uri(string.Format("{0}{1}", GlobalConstants.BaseApiUrl, apiUrl)));
                     request.Method = requestType.ToUpper();
+                        break;
+
+            }
+
+            // An empty or null token leaves the request without an Authorization header. It is set
+            // before any body is written, since the headers cannot change after that.
+            if (!string.IsNullOrEmpty(authToken)) {
+                request.Headers["Authorization"] = string.Format("Bearer {0}", authToken);
+            }
+
+            if (request.Method != "GET") {
                     // The body is the same key=value&key=value text as a query string, with no
                     // escaping and no content type set.
                     var requestBody = args.ToQueryString();
@@ -65,13 +76,6 @@ namespace GarvaTra.Core.Services
                         {   
                             throw;
                         }
-                        break;
-
-            }
-
-            // An empty or null token leaves the request without an Authorization header.
-            if (!string.IsNullOrEmpty(authToken)) {
-                request.Headers["Authorization"] = string.Format("Bearer {0}", authToken);
             }
 
             try

@@ -93,14 +93,13 @@ namespace GarvaTra.Core.Services
             request.Method = "POST";
             request.Accept = "application/json";
 
-            // Opening the request stream sends the POST with an empty body before the auth header
-            // is set.
-            await request.GetRequestStreamAsync();
-            request.Method = "POST";
             request.Headers["Authorization"] = $"Bearer {accessToken}";
 
             try
             {
+                // Opening the request stream sends the POST with an empty body, after the auth
+                // header is set; a failure here is a web error like any other.
+                using (await request.GetRequestStreamAsync()) { }
                 using (var response = await request.GetResponseAsync())
                 using (var responseStream = response.GetResponseStream())
                 {
@@ -127,9 +126,10 @@ namespace GarvaTra.Core.Services
             var request = GetRequest("api/AccountApi/GetVersionCode");
             request.Method = "POST";
 
-            await request.GetRequestStreamAsync();
+            using (await request.GetRequestStreamAsync()) { }
             var response = await request.GetResponseAsync();
             var responseValue = string.Empty;
+            using (response)
             using (var responseStream = response.GetResponseStream())
                 responseValue = new StreamReader(responseStream).ReadToEnd();
 
@@ -200,8 +200,8 @@ namespace GarvaTra.Core.Services
             var obj = await urlSvc.LoadUrlAsync<object, Newtonsoft.Json.Linq.JObject>(AppConstants.BaseAddress + "/api/cabgoapi/UpdatePassword", 
                 new { oldpassword, newpassword}, true);
 
-            // Only the exact status "ok" counts as success, and a missing "status" key throws.
-            return obj["status"].ToString() == "ok";
+            // Only the exact status "ok" counts as success; no reply or no "status" is a failure.
+            return obj != null && obj["status"] != null && obj["status"].ToString() == "ok";
         }
     }
 }

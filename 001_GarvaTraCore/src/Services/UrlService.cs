@@ -67,8 +67,8 @@ namespace GarvaTra.Core.Services
         }
 
         /// <summary>
-        /// EndedRequest is raised only when the body write fails, never when the call finishes
-        /// normally.
+        /// EndedRequest is raised once the call ends, whether the body write, the response or
+        /// neither fails.
         /// </summary>
         public async Task<string> LoadUrlAsync(string method, string url, string data, bool isAuthenticated)
         {
@@ -127,6 +127,11 @@ namespace GarvaTra.Core.Services
                 }
                 else
                     throw;
+            }
+            finally
+            {
+                if (EndedRequest != null)
+                    EndedRequest ();
             }
         }
     }
