@@ -46,10 +46,12 @@ namespace GarvaTra.Droid.CustomerApp
         /// </summary>
         public static bool IsActive = false;
         /// <summary>
-        /// Becomes true only after an accepted job was handled directly. Until then every
-        /// RegisterEvents call (each OnResume) adds another JobAccepted handler.
+        /// Becomes true once this activity's JobAccepted and location handlers are registered, so
+        /// each resume does not add them again; OnDestroy removes them.
         /// </summary>
         private bool handleJobAcceptedBound = false;
+        private Action<JobAcceptedEventArgs> jobAcceptedHandler;
+        private Action<GarvaTraLocationChangedEventArgs> locationChangedHandler;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -111,11 +113,10 @@ namespace GarvaTra.Droid.CustomerApp
         private void RegisterEvents()
         {
             AppGarvaTra.Current.RemoteMessageService.JobOfferTimeout += HandleJobOfferTimeout;
-            // The location-changed registration below is outside this guard, so it is added again
-            // on every resume.
             if (!handleJobAcceptedBound)
             {
-                AppGarvaTra.Current.EventAggregator.Register<JobAcceptedEventArgs>((e) =>
+                handleJobAcceptedBound = true;
+                AppGarvaTra.Current.EventAggregator.Register<JobAcceptedEventArgs>(jobAcceptedHandler = (e) =>
                 {
                     // The GUID comparison skips a repeat of the last accepted booking, so stacked
                     // handlers or repeated messages act on it only once.
@@ -128,7 +129,6 @@ namespace GarvaTra.Droid.CustomerApp
                         if (AppStatus.Instance.GetAppStatus().OfferJobDirectly())
                         {
                             HandleJobAccepted(e);
-                            handleJobAcceptedBound = true;
                         }
                         else
                         {
@@ -139,10 +139,10 @@ namespace GarvaTra.Droid.CustomerApp
                         lastBookingAccepted = e.CabBookingResponse.CabBookingRequest.BookingIdGuid;
                     }
                 });
+                AppGarvaTra.Current.EventAggregator.Register<GarvaTraLocationChangedEventArgs>(locationChangedHandler = (e) => {
+                    HandleLocationChanged(e);
+                });
             }
-            AppGarvaTra.Current.EventAggregator.Register<GarvaTraLocationChangedEventArgs>((e) => {
-                HandleLocationChanged(e);
-            });
         }
         private bool AppIsCurrentlyRunning()
         {
@@ -157,7 +157,7 @@ namespace GarvaTra.Droid.CustomerApp
         private void DeRegisterEvents()
         {
             // Only the timeout handler is removed. The aggregator registrations stay in place
-            // while the activity is paused.
+            // while the activity is paused, until OnDestroy.
             AppGarvaTra.Current.RemoteMessageService.JobOfferTimeout -= HandleJobOfferTimeout;            
         }
 
@@ -240,6 +240,8 @@ namespace GarvaTra.Droid.CustomerApp
         protected override void OnDestroy()
         {			
 			StopService (new Intent (Android.App.Application.Context, typeof(GarvaTraLocationService)));
+			AppGarvaTra.Current.EventAggregator.Unregister(jobAcceptedHandler);
+			AppGarvaTra.Current.EventAggregator.Unregister(locationChangedHandler);
 			AppGarvaTra.Current.RemoteMessageService.StartTerminationAlarm();
             base.OnDestroy();
         }

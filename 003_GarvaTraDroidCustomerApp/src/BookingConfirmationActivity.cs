@@ -67,9 +67,10 @@ namespace GarvaTra.Droid.CustomerApp
                 btnUseDetails.Click += btnUseDetails_Click;
 
                 btnCancel = base.FindViewById<Button>(Resource.Id.btnCancel);
-                // Reads bookingResponse, so it must come after the assignment above; a null
-                // response throws here.
-                GetBooking();
+                // Reads bookingResponse, so it must come after the assignment above; with no
+                // response there is no booking to get.
+                if (bookingResponse != null)
+                    GetBooking();
                 btnCancel.Click += btnCancel_Click;
             });
 
@@ -112,18 +113,26 @@ namespace GarvaTra.Droid.CustomerApp
             btnSend.Click += async (obj, evt) => {
                 
                 var bookingService = TinyIoCContainer.Current.Resolve<Core.Services.BookingService>();
-                var result = await bookingService.GetBookingByGuid(bookingResponse.CabBookingRequest.BookingIdGuid);
-
-                // When the stored booking lacks the response JSON, the response held in memory is
-                // serialised into it before cancelling.
-                if(result.CabBookingResponseJson == null)
-                {
-                    var t = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
-                    result.CabBookingResponseJson = t;
-                }
-
                 var cancelled = false;
-                cancelled = await bookingService.CancelBooking(result, txtReason.Text);
+                // A booking not stored on this phone, or a failed call, is reported as not
+                // cancelled.
+                try
+                {
+                    var result = await bookingService.GetBookingByGuid(bookingResponse.CabBookingRequest.BookingIdGuid);
+
+                    // When the stored booking lacks the response JSON, the response held in memory
+                    // is serialised into it before cancelling.
+                    if(result != null && result.CabBookingResponseJson == null)
+                    {
+                        var t = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
+                        result.CabBookingResponseJson = t;
+                    }
+
+                    cancelled = result != null && await bookingService.CancelBooking(result, txtReason.Text);
+                }
+                catch (Exception)
+                {
+                }
 
                 RunOnUiThread(() => DisplayResultMessage(cancelled));
                 // Runs on the UI thread after the awaits, so the dialog is dismissed directly.
@@ -164,8 +173,8 @@ namespace GarvaTra.Droid.CustomerApp
             base.OnResume ();
 
             // Map is null until the map fragment is ready, so the map is only set up on a resume
-            // after that.
-            if(mapFragment.Map != null) {
+            // after that, and only for a booking.
+            if(mapFragment.Map != null && bookingResponse != null) {
                 InitMap(mapFragment.Map);
             }
 
@@ -183,10 +192,12 @@ namespace GarvaTra.Droid.CustomerApp
         static private void AddJobMarker(Gms.Maps.GoogleMap map)
         {
 
-            // The marker and camera always use 0,0; the pickup location is never used.
-            Double lat = 0;
-            Double lng = 0;
+            // The marker and camera are at the pickup location; the map is cleared first, so a
+            // resume does not add a second marker.
+            Double lat = AppGarvaTra.Current.CurrentBookingResponse.CabBookingRequest.PickUpAddress.Lat;
+            Double lng = AppGarvaTra.Current.CurrentBookingResponse.CabBookingRequest.PickUpAddress.Lng;
 
+            map.Clear();
             var markerOptions = new Gms.Maps.Model.MarkerOptions ();
             markerOptions.SetPosition (new Gms.Maps.Model.LatLng (lat, lng));
             markerOptions.SetTitle (AppGarvaTra.Current.CurrentBookingResponse.CabBookingRequest.PickUpAddress.Street);

@@ -36,9 +36,9 @@ namespace GarvaTra.Droid.CustomerApp
 				if (passwordValid())
 				{
 					ras.UpdatePassword(oldPassword, newPassword).ContinueWith(task =>  {
-						// A false result means the server refused the change, and the screen stays
-						// open so the user can retry.
-						if(task.Result)
+						// A false result or a failed request means the password is unchanged, and the
+						// screen stays open so the user can retry.
+						if(!task.IsFaulted && task.Result)
 						{
 							RunOnUiThread(() =>  {
 									Toast.MakeText(this, "Password Updated", ToastLength.Long).Show();

@@ -29,9 +29,17 @@ namespace GarvaTra.Droid.CustomerApp
 			ras = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
 
 			// The continuation runs on a thread-pool thread, so PutRegDetailsInForm marshals the
-			// field writes back to the UI thread. task.Result rethrows if the profile request
-			// failed.
+			// field writes back to the UI thread. A failed profile request closes the screen, so an
+			// empty form is never sent.
 			ras.GetProfile().ContinueWith(task => {
+				if (task.IsFaulted)
+				{
+					RunOnUiThread(() => {
+						Toast.MakeText(this, "Your profile could not be loaded. Please try again.", ToastLength.Long).Show();
+						this.Finish();
+					});
+					return;
+				}
 				var registerBindingModel = task.Result;
 				PutRegDetailsInForm(registerBindingModel);
 			});
@@ -42,9 +50,13 @@ namespace GarvaTra.Droid.CustomerApp
 
 				ras.UpdateProfile(registerBindingModel).ContinueWith (task => {
 					// Toast and Finish must run on the UI thread, and the continuation does not.
-					// The screen closes with "Profile Updated" whatever the task's outcome,
-					// because its result is never checked.
+					// A failed update keeps the screen open with the edits.
 					RunOnUiThread(() => {
+						if (task.IsFaulted)
+						{
+							Toast.MakeText(this, "Profile not updated. Please try again.", ToastLength.Long).Show();
+							return;
+						}
 						Toast.MakeText(this, "Profile Updated", ToastLength.Long).Show();
 						this.Finish();
 					});
@@ -55,15 +67,22 @@ namespace GarvaTra.Droid.CustomerApp
 		}
 
 		/// <summary>
-		/// async void, so nothing awaits this and OnCreate returns before the balance arrives. An
-		/// exception from GetAccountBalances is not observed by the caller.
+		/// async void, so nothing awaits this and OnCreate returns before the balance arrives. A
+		/// failed balance request leaves the commission unshown.
 		/// </summary>
 		async void GetCommission()
 		{
 			var commission = FindViewById<TextView>(Resource.Id.driverCommissionEarnt);
 
 			var balance = new Core.Models.GarvaTraAPIResponses.AccountBalances();
-			balance = await TinyIoCContainer.Current.Resolve<DriverService>().GetAccountBalances();
+			try
+			{
+				balance = await TinyIoCContainer.Current.Resolve<DriverService>().GetAccountBalances();
+			}
+			catch (System.Net.WebException)
+			{
+				return;
+			}
 			RunOnUiThread (() => {
 				// "C" formats with the device's current culture, so the currency symbol and
 				// separators follow the phone's locale.

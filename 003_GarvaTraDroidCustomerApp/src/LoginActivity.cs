@@ -97,10 +97,9 @@ namespace GarvaTra.Droid.CustomerApp
 
             SetContentView(Resource.Layout.Login);
             RequestedOrientation = ScreenOrientation.Portrait;
-            // A second SetSoftInputMode call replaces the first rather than combining with it, so
-            // only AdjustResize stays in effect.
-            Window.SetSoftInputMode(SoftInput.StateAlwaysHidden);
-            Window.SetSoftInputMode(SoftInput.AdjustResize);
+            // One SetSoftInputMode call with both flags, since a second call would replace the
+            // first rather than combine with it.
+            Window.SetSoftInputMode(SoftInput.StateAlwaysHidden | SoftInput.AdjustResize);
 
             this.FindViewById<Button>(Resource.Id.btnRegisterNow).Click += (sender, e) => RegisterNow();
             btnLogin = this.FindViewById<Button>(Resource.Id.btnLogin);

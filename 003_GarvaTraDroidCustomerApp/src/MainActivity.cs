@@ -336,6 +336,7 @@ namespace GarvaTra.Droid.CustomerApp
 
         private void UnRegisterReceivers()
         {
+            UnregisterReceiver(NavigationReceiver);
             UnregisterReceiver(JobAcceptedReceiver);
             UnregisterReceiver(JobTimeOutReceiver);
             UnregisterReceiver(PaymentTakenReceiver);

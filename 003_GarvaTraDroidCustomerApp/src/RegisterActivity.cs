@@ -45,10 +45,9 @@ namespace GarvaTra.Droid.CustomerApp
             GetServiceReferences();
             SetContentView(Resource.Layout.RegisterActivity);
             this.RequestedOrientation = ScreenOrientation.Portrait;
-            // The second SetSoftInputMode call replaces the first, so only AdjustPan is in force
-            // once OnCreate returns.
-            Window.SetSoftInputMode(SoftInput.StateAlwaysHidden);
-            Window.SetSoftInputMode(SoftInput.AdjustPan);
+            // One SetSoftInputMode call with both flags, since a second call would replace the
+            // first.
+            Window.SetSoftInputMode(SoftInput.StateAlwaysHidden | SoftInput.AdjustPan);
 
             var mBtnRegister = FindViewById<Button>(Resource.Id.btnConfirmRegister);
             // The handler is async void in effect, so an exception RegisterUser does not catch is
@@ -223,8 +222,8 @@ namespace GarvaTra.Droid.CustomerApp
             var mrefer = FindViewById<Spinner>(Resource.Id.ddlReferrals);
             var mEditText = FindViewById<EditText>(Resource.Id.etRef);
             // Typed referral text wins over the spinner. With an empty text box and no spinner
-            // selection, SelectedItem is null and ToString throws.
-            referal = (!string.IsNullOrEmpty(mEditText.Text)) ? mEditText.Text : mrefer.SelectedItem.ToString();
+            // selection, no referral is sent.
+            referal = (!string.IsNullOrEmpty(mEditText.Text)) ? mEditText.Text : (mrefer.SelectedItem != null ? mrefer.SelectedItem.ToString() : "");
             mDetails.ReferralNumber = referal;
             mDetails.Name = name;
             mDetails.MobileNumber = mobile;

@@ -88,6 +88,7 @@ namespace Android.Media
         public static MediaPlayer Create(Context context, int resid) => new MediaPlayer { name = Device.Current.Table.Name(resid) };
         public void Start() => Device.Current.Sound(name);
         public void Stop() { }
+        public void Release() { }
     }
 }
 

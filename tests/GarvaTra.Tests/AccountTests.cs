@@ -37,6 +37,17 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
+        public void EditProfile_Offline_SaysTheProfileIsNotLoadedAndCloses()
+        {
+            using (var phone = new Phone(offline: true))
+            {
+                var screen = phone.Run("start GarvaTra.Droid.CustomerApp.EditProfile");
+                Assert.Contains("toast: \"Your profile could not be loaded. Please try again.\"", screen);
+                Assert.DoesNotContain("EditProfile", screen);
+            }
+        }
+
+        [Fact]
         public void EditProfile_FilledFromTheServer_UpdatedThere()
         {
             using (var phone = new Phone())

@@ -71,6 +71,42 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
+        public void JobAccepted_AfterTheFormWasClosedAndOpenedAgain_ConfirmedOnce()
+        {
+            using (var phone = new Phone())
+            {
+                var file = PushTests.Accepted(phone, BookFromTheForm(phone));
+                var confirmed = phone.Run("back", "back", Booking, "push type=CustomerJobAccepted cabBookingResponse=@" + file);
+                Assert.Single(confirmed.Split('\n'), l => l.Contains("modalHeader TextView \"Booking confirmed!\""));
+            }
+        }
+
+        [Fact]
+        public void Confirmation_NoBookingYet_ThenOneNotStoredHere_MarksThePickup_CancelRefused()
+        {
+            using (var phone = new Phone())
+            {
+                SignInTests.SignIn(phone);
+                Assert.StartsWith("== BookingConfirmationActivity", phone.Run("start GarvaTra.Droid.CustomerApp.BookingConfirmationActivity"));
+
+                var booking = new JObject
+                {
+                    ["BookingResponseStatus"] = 2,
+                    ["CabBookingRequest"] = new JObject
+                    {
+                        ["BookingIdGuid"] = "made-elsewhere",
+                        ["PickUpAddress"] = new JObject { ["Street"] = "Park Row", ["PostCode"] = "LS1 5HD", ["Lat"] = 53.7985, ["Lng"] = -1.5477 }
+                    }
+                };
+                var file = PushTests.Accepted(phone, booking);
+                phone.Run("back", "push type=CustomerJobAccepted cabBookingResponse=@" + file, "click buttonClosed");
+                var confirmation = phone.Run("start GarvaTra.Droid.CustomerApp.BookingConfirmationActivity");
+                Assert.Contains("[marker \"Park Row\" 53.7985,-1.5477]", confirmation);
+                Assert.Contains("toast: \"Unable to Cancel Booking\"", phone.Run("click btnCancel", "type txtReasonReason Plans changed", "click btnSendReason"));
+            }
+        }
+
+        [Fact]
         public void OpenRequest_NoDriverInTime_NoDriversAvailable()
         {
             using (var phone = new Phone())
@@ -106,7 +142,7 @@ namespace GarvaTra.Tests
                 var file = PushTests.Accepted(phone, BookFromTheForm(phone));
                 var notified = phone.Run("back", "menu \"Edit Profile\"", "push type=CustomerJobAccepted cabBookingResponse=@" + file);
                 Assert.StartsWith("== EditProfile", notified);
-                Assert.Contains("notification: \"GarvaTra Booking Request\" \"Your cab is on its way! Your drivers name is Bob\"", notified);
+                Assert.Contains("notification: \"GarvaTra Alert\" \"Your cab is on its way! Your drivers name is Bob\"", notified);
                 Assert.StartsWith("== BookingConfirmationActivity", phone.Run("tap 2"));
             }
         }

@@ -22,6 +22,7 @@ namespace GarvaTra.Tests
             using (var phone = new Phone())
             {
                 SignInTests.SignIn(phone);
+                Assert.Contains("address_postcode EditText \"LS1 5HD\"", phone.Run("type address_postcode LS1 5HD", "nav nav_book_cab"));
                 Assert.Contains("bookingspagerfragment_viewpager ViewPager page 1 of 2", phone.Run("nav nav_bookings"));
                 var cardSetup = phone.Run("nav nav_payment_method");
                 Assert.Contains("job_booking_viewpager ViewPager page 1 of 1", cardSetup);

@@ -140,7 +140,7 @@ namespace GarvaTra.Tests
             using (var phone = new Phone())
             {
                 SignInTests.SignIn(phone);
-                Assert.Contains("notification: \"GarvaTra Booking Request\" \"You are now registered for notifications\"", phone.Run("push type=Device_Registration"));
+                Assert.Contains("notification: \"Welcome\" \"You are now registered for notifications\"", phone.Run("push type=Device_Registration"));
             }
         }
     }

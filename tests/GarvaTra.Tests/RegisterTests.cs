@@ -77,8 +77,8 @@ namespace GarvaTra.Tests
         {
             using (var phone = new Phone(offline: true))
             {
-                // Offline the charities never load, so the referral is typed.
-                var screen = Fill(phone, "rita@garvatra.example", referral: "FOOD01");
+                // Offline the charities never load, and no referral is typed.
+                var screen = Fill(phone, "rita@garvatra.example");
                 Assert.Contains("modalHeader TextView \"Login Failed\"", screen);
                 Assert.Contains("Unable to connect to the server", screen);
             }

@@ -23,6 +23,17 @@ namespace GarvaTra.Droid.Common.Events
             }
         }
 
+        public void Unregister<T>(Action<T> handler)
+        {
+            lock (handlers)
+            {
+                if (handlers.ContainsKey(typeof(T)))
+                {
+                    handlers[typeof(T)].Remove(handler);
+                }
+            }
+        }
+
         public void Raise<T>(T message)
         {
             List<Delegate> registered;

@@ -8,7 +8,7 @@ using System;
 
 namespace GarvaTra.Droid.CustomerApp.Receivers
 {
-	[BroadcastReceiver]
+	[BroadcastReceiver(Exported = false)]
 	[IntentFilter(new[] { "com.norveza.CustomerApp.ServiceTermination" })]
 	public class ServiceTerminationReceiver : BroadcastReceiver
 	{
@@ -82,7 +82,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
     }
 
 
-    [BroadcastReceiver]
+    [BroadcastReceiver(Exported = false)]
     [IntentFilter(new [] { "com.norveza.cabgocustomer.JobTimeOut" }, Priority = 300)]
     public class JobTimeOutReceiver : BroadcastReceiver
     {
@@ -138,7 +138,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
         }
     }
 
-    [BroadcastReceiver]
+    [BroadcastReceiver(Exported = false)]
     [IntentFilter(new[] { "com.norveza.cabgocustomer.JobAccepted" }, Priority = 100)]
     public class JobAcceptedNotificationReceiver : BroadcastReceiver
     {

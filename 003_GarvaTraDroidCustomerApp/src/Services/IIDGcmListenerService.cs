@@ -48,9 +48,8 @@ namespace GarvaTra.Droid.CustomerApp.Services
                     foreach (var key in data.KeySet())
                         parameters.Add(key, data.Get(key));
 
-                    // message is still empty at this point, so "last_msg" is overwritten with an
-                    // empty string.
-                    StoreMessageJson(message);
+                    // "last_msg" keeps the booking response of the latest message.
+                    StoreMessageJson(Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse));
                 }
                 else if(cancelNotfication != null)
                 {

@@ -33,7 +33,9 @@ namespace GarvaTra.Droid.CustomerApp.Services
         {
             ISharedPreferences sharedPreferences = PreferenceManager.GetDefaultSharedPreferences(this);
 
-            // Register the BroadcastReceiver for successful notification registration
+            // Register the BroadcastReceiver for successful notification registration, once: an
+            // earlier intent's registration is removed first.
+            LocalBroadcastManager.GetInstance(this).UnregisterReceiver(IIDRegistrationHelper.registrationBroadcastReceiver);
             LocalBroadcastManager.GetInstance(this).RegisterReceiver(IIDRegistrationHelper.registrationBroadcastReceiver, new IntentFilter("registrationComplete"));
 
             try

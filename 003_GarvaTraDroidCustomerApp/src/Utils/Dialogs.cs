@@ -2,7 +2,7 @@
  * Static helpers for alerts, confirmations, sounds and booking notifications. The dialog methods
  * move their work onto the activity's UI thread, so they can be called from receivers or
  * background code. The custom alert also plays the default notification sound when it appears. The
- * horn uses one shared MediaPlayer field, replaced on each call.
+ * horn uses one shared MediaPlayer field, released and replaced on each call.
  */
 using System;
 using Android.App;
@@ -88,7 +88,9 @@ namespace GarvaTra.Droid.CustomerApp.Utils
 		public static void PlayHorn(Context context)
 		{
 			// Creates a new player from the bundled horn sound on each call, and the field keeps
-			// only the latest one.
+			// only the latest one, so the previous one is released first.
+			if (_player != null)
+				_player.Release();
 			_player = MediaPlayer.Create(context, Resource.Raw.car_horn);
 			_player.Start();
 		}
@@ -104,7 +106,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
 				.SetPriority((int)NotificationPriority.Max)
 				.SetVibrate(new long[] {0}) // This is a must apparently to make the heads up notification work
 				.SetSound(alarmSound)
-				.SetContentTitle("GarvaTra Booking Request")
+				.SetContentTitle(header)
 				.SetSmallIcon(Droid.CustomerApp.Resource.Drawable.status_warning)
 				.SetContentText(msg);
 

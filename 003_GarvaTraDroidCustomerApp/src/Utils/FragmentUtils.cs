@@ -59,10 +59,9 @@ namespace GarvaTra.Droid.CustomerApp.Utils
             var fragmentManager = activity.SupportFragmentManager;
             var fragName = string.Format("{0}_{1}", typeof(T).Name, name);
             var curFrag = fragmentManager.FindFragmentById(Resource.Id.frm_main);
-            // A class name never contains the "_name" suffix, so this check never matches and the
-            // method never short-circuits on the current fragment; only the back-stack pop can
-            // reuse.
-            if (curFrag == null || curFrag.GetType().Name != fragName)
+            // The fragment is shown under the "Type_name" tag, so asking for the one already on
+            // screen is a no-op.
+            if (curFrag == null || curFrag.Tag != fragName)
             {
                 var didFragPopFromStack = fragmentManager.PopBackStackImmediate(fragName, 0);
                 if (!didFragPopFromStack)
@@ -72,7 +71,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                         fragment = (Android.Support.V4.App.Fragment)Activator.CreateInstance<T>();
                         if (args != null)
                             fragment.Arguments = args;
-                        fragmentTransaction.Replace(Resource.Id.frm_main, fragment);
+                        fragmentTransaction.Replace(Resource.Id.frm_main, fragment, fragName);
                         if (addToBackStack)
                             fragmentTransaction.AddToBackStack(fragName);
                         fragmentTransaction.Commit();
@@ -124,7 +123,8 @@ namespace GarvaTra.Droid.CustomerApp.Utils
             var fragmentManager = activity.SupportFragmentManager;
             var fragName = string.Format("{0}_{1}", typeof(T).Name, name);
             var curFrag = fragmentManager.FindFragmentById(Resource.Id.frm_main);
-            if (curFrag == null || curFrag.GetType().Name != fragName)
+            // Matched by the "Type_name" tag it is shown under, as in the named overload above.
+            if (curFrag == null || curFrag.Tag != fragName)
             {
                 var didFragPopFromStack = fragmentManager.PopBackStackImmediate(fragName, 0);
                 if (!didFragPopFromStack)
@@ -133,7 +133,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                     {
                         if (args != null)
                             frag.Arguments = args;
-                        fragmentTransaction.Replace(Resource.Id.frm_main, frag);
+                        fragmentTransaction.Replace(Resource.Id.frm_main, frag, fragName);
                         if (addToBackStack)
                             fragmentTransaction.AddToBackStack(fragName);
                         fragmentTransaction.Commit();

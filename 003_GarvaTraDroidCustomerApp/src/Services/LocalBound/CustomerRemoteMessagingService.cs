@@ -92,6 +92,7 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 		CabBookingResponse openBooking;
 		bool openBookingTimedOut;
 		bool terminatorBound;
+		static bool terminationHandlerAdded;
 
 		/// <summary>
 		/// Gives an open booking request AppConstants.BookingTerminatorTimeout to find a driver; a
@@ -143,11 +144,15 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 		public void StartTerminationAlarm()
 		{
 			SetTerminationAlarm(Application.BaseContext, 360);
-			// Each call adds another handler to a static event, so repeated calls run
-			// TerminateService once per call.
-			GarvaTra.Droid.CustomerApp.Receivers.ServiceTerminationReceiver.OnTerminateService += (sender, e) => {
-				TerminateService();
-			};
+			// The handler goes on the static event once, so TerminateService runs once however
+			// often the alarm is set.
+			if (!terminationHandlerAdded)
+			{
+				terminationHandlerAdded = true;
+				GarvaTra.Droid.CustomerApp.Receivers.ServiceTerminationReceiver.OnTerminateService += (sender, e) => {
+					TerminateService();
+				};
+			}
 		}
 
 		public void CancelTerminationAlarm(Context context)
@@ -220,9 +225,9 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 		{
 			IsCurrentlyRegisteredWithGCM().ContinueWith(task =>
 				{
-					// Reading Result rethrows if the registration check faulted, and then GCM
-					// setup is skipped.
-					if(!task.Result)
+					// A registration check that failed counts as not registered, so GCM setup still
+					// runs.
+					if(task.IsFaulted || !task.Result)
 					{
 						IIDRegistrationHelper.InitGCMServices(Android.App.Application.Context);
 					}
