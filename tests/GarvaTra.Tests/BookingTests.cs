@@ -63,8 +63,11 @@ namespace GarvaTra.Tests
                 var dragged = phone.Run("drag dragList 1 0");
                 Assert.True(dragged.IndexOf("40 Kirkgate") < dragged.IndexOf("3 Otley Road"));
 
-                Assert.Contains("buttons: [Update] [Cancel] [Delete]", phone.Run("select dragList 1"));
-                Assert.Contains("\"3 Otley Lane\"", phone.Run("type address_address1 Otley Lane", "click \"Update\""));
+                var edit = phone.Run("select dragList 1");
+                Assert.Contains("buttons: [Update] [Cancel] [Delete]", edit);
+                Assert.DoesNotContain("address_notes", edit);
+                Assert.DoesNotContain("Elsewhere", phone.Run("type address_address1 Elsewhere", "click \"Cancel\""));
+                Assert.Contains("\"3 Otley Lane\"", phone.Run("select dragList 1", "type address_address1 Otley Lane", "click \"Update\""));
                 var deleted = phone.Run("select dragList 0", "click \"Delete\"");
                 Assert.Contains("dragList DraggableListView (1 rows)", deleted);
                 Assert.DoesNotContain("Kirkgate", deleted);

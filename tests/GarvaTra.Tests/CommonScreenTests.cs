@@ -70,6 +70,11 @@ namespace GarvaTra.Tests
                 device.Run("location 53.8 -1.55");
                 device.Run("location 53.81 -1.56");
                 Assert.Equal(new[] { 53.8, 53.81 }, fixes);
+
+                device.StopService(new Android.Content.Intent(device.App, typeof(GarvaTraLocationService)));
+                device.Settle();
+                device.Run("location 53.82 -1.57");
+                Assert.Equal(new[] { 53.8, 53.81 }, fixes);
             }
             finally
             {

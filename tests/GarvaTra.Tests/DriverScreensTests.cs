@@ -60,6 +60,9 @@ namespace GarvaTra.Tests
             var (phone, job) = Driver();
             using (phone)
             {
+                // Without a booking argument the view shows the driver's current booking.
+                Assert.Contains("confirmPassengerName TextView \"Ann Lee\"", phone.Run("fragment GarvaTra.Droid.Common.Fragments.UI.CurrentJob.CurrentJobFragment", "wait"));
+
                 var detail = phone.Run(CurrentJob + job);
                 Assert.Contains("confirmPassengerName TextView \"Ann Lee\"", detail);
                 Assert.Contains("confirmContactNum TextView \"07700900123\"", detail);
@@ -92,6 +95,9 @@ namespace GarvaTra.Tests
                 Assert.False((bool)Job(phone)["PreBookConfirmed"]);
                 Assert.Contains("toast: \"Booking Confirmed\"", phone.Run("click btnConfirm"));
                 Assert.True((bool)Job(phone)["PreBookConfirmed"]);
+
+                File.WriteAllText(job, File.ReadAllText(job).Replace("job-1", "no-such-job"));
+                Assert.Contains("toast: \"Failed to Confirm Booking\"", phone.Run(CurrentJob + job + " arg_ViewType=Reminder", "click btnConfirm"));
             }
         }
 
@@ -139,12 +145,17 @@ namespace GarvaTra.Tests
         }
 
         [Fact]
-        public void RecentNotifications_ShowTheDriversMessages()
+        public void RecentNotifications_ShowTheDriversMessages_OrTheFailure()
         {
-            var (phone, _) = Driver();
-            using (phone)
+            using (var phone = new Phone())
             {
-                var screen = phone.Run("fragment GarvaTra.Droid.Common.Fragments.UI.RecentNotifications.RecentNotificationsFragment");
+                const string Recent = "fragment GarvaTra.Droid.Common.Fragments.UI.RecentNotifications.RecentNotificationsFragment";
+                var refused = phone.Run(Recent);
+                Assert.Contains("toast: \"Failed to connect to the server\"", refused);
+                Assert.DoesNotContain("recentnotifications_progressbar", refused);
+
+                phone.Run("signin " + ServerFixture.Driver + " " + ServerFixture.DriverPassword);
+                var screen = phone.Run(Recent);
                 Assert.Contains("f_recentnotificationsfragmentlistitem_text1 TextView \"Device_Registration\"\n    f_recentnotificationsfragmentlistitem_text2 TextView \"Welcome to GarvaTra\"", screen.Replace("\r", ""));
             }
         }

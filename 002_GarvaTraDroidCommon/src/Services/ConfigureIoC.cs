@@ -53,7 +53,7 @@ namespace GarvaTra.Droid.Common.Services
             var path = Path.Combine(personalFolder, sqliteFilename);
             if (!File.Exists(path))
             {
-                File.Create(path);
+                File.Create(path).Dispose();
             }
 
             return path;

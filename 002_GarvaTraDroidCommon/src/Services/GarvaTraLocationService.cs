@@ -1,8 +1,9 @@
 /*
  * Runs as an Android service that connects a Google Play Services client when started and asks the
  * fused location provider for periodic updates once connected. Each fix is republished through a
- * static event, so any code can subscribe without binding to the service. Stopping disconnects the
- * client. A failed connection posts a notification instead of raising an error.
+ * static event, so any code can subscribe without binding to the service. Stopping, whoever stops it,
+ * removes the updates and disconnects the client. A failed connection posts a notification instead
+ * of raising an error.
  */
 namespace GarvaTra.Droid.Common.Services
 {
@@ -62,6 +63,17 @@ namespace GarvaTra.Droid.Common.Services
             }
 
             return base.StopService(name);
+        }
+
+        public override void OnDestroy()
+        {
+            if (this.googleApiClient.IsConnected)
+            {
+                LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this);
+                googleApiClient.Disconnect();
+            }
+
+            base.OnDestroy();
         }
 
         private void CreateNotification(string title, string message)

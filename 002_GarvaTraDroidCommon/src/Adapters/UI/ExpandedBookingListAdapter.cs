@@ -98,6 +98,17 @@ namespace GarvaTra.Droid.Common.Adapters.UI
 			if (view == null) 
 			{
 				view 										= context.LayoutInflater.Inflate (Resource.Layout.ad_expandable_list_item_select, null);
+
+				//initialize the click listeners for the select button, once per row: a recycled row
+				//keeps them, and they read the booking id from the button's tag set below
+				var _btnnew = (View)view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
+				_btnnew.SetOnClickListener (new SelectClickListener (this.context, this));
+				_btnnew.Click += (object sender, EventArgs e) => 
+				{
+					//notificatoin dispatch
+					if (this.OnSelectedBooking != null) 
+						OnSelectedBooking.Invoke(this, ((View)sender).Tag.ToString());
+				};
 			}
 
 			//initialize the view
@@ -120,20 +131,10 @@ namespace GarvaTra.Droid.Common.Adapters.UI
 			_item_detail_notes.Text 			= _item.CabBookingRequest.Notes;
 
 
-			//initialize the click listeners for the select button
 			var _btnselect = (View)view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
-			// The tag carries the booking id so SelectClickListener can recover it from the
+			// The tag carries the booking id so the select listeners can recover it from the
 			// clicked view alone.
 			_btnselect.Tag = _item.CabBookingRequest.BookingIdGuid;
-			_btnselect.SetOnClickListener (new SelectClickListener (this.context, this));
-			// The lambda captures this call's _item, so it reports the booking that was bound when
-			// the handler was attached.
-			_btnselect.Click += (object sender, EventArgs e) => 
-			{
-				//notificatoin dispatch
-				if (this.OnSelectedBooking != null) 
-					OnSelectedBooking.Invoke(this, _item.CabBookingRequest.BookingIdGuid);
-			};
 
 			return view;
 		}

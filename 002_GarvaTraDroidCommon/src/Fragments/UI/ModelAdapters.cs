@@ -21,12 +21,13 @@ namespace GarvaTra.Droid.Common.Fragments.UI
             var res = new AddressModel();
             res.BuildingIdentifier = model.Building;
             // The street is split on commas with empty pieces dropped, so "1 High St,,Flat 2"
-            // gives Address1 "1 High St" and Address2 "Flat 2"; any third piece is discarded.
+            // gives Address1 "1 High St" and Address2 "Flat 2"; any third piece is discarded, and
+            // the spaces the ", " join adds are trimmed.
             var addressSplit = model.Street.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             // Count guards keep an empty or comma-only street from throwing; the missing lines
             // become empty strings.
-            res.Address1 = addressSplit.Count() > 0 ? addressSplit[0] : "";
-            res.Address2 = addressSplit.Count() > 1 ? addressSplit[1] : "";
+            res.Address1 = addressSplit.Count() > 0 ? addressSplit[0].Trim() : "";
+            res.Address2 = addressSplit.Count() > 1 ? addressSplit[1].Trim() : "";
             res.City = model.Town;
             res.County = model.County;
             res.PostCode = model.PostCode;

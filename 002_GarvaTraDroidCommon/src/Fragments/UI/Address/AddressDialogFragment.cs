@@ -94,6 +94,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 		private const string cancelButtonLabel = "Cancel";
 
 		bool isEdit;
+		// The edited address as it was when the dialog opened, so Cancel can put it back.
+		string originalModelJson;
 
 		/// <summary>
 		/// Add mode: starts from an empty model that shows the geolocation button and the control
@@ -123,6 +125,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 			isEdit = true;
 
 			model = _model;
+			originalModelJson = Newtonsoft.Json.JsonConvert.SerializeObject(_model);
 			positiveAction = _positiveAction;
 			negativeAction = _negativeAction;
 		}
@@ -206,9 +209,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 			}
 		}
 
+		/// <summary>
+		/// The focus handlers write typed text into the caller's model as it is typed, so an edit
+		/// puts back the values it opened with.
+		/// </summary>
 		void CancelClicked()
 		{
-
+			if (isEdit)
+				Newtonsoft.Json.JsonConvert.PopulateObject(originalModelJson, Model);
 		}
 
 		void FindControls()
@@ -240,7 +248,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 		{
 			progressBar.Hide(this.Activity);
 
-			this.notes.Visibility = Model.AddressViewType == AddressViewType.WithoutNotes ? ViewStates.Visible : ViewStates.Gone;
+			this.notes.Visibility = Model.AddressViewType == AddressViewType.WithNotes ? ViewStates.Visible : ViewStates.Gone;
 			btnGeocodeCurrentLocation.Visibility = Model.ShowGeolocationButton ? ViewStates.Visible : ViewStates.Gone;
 			buttonControlsArea.Visibility = Model.ShowControlButtons ? ViewStates.Visible : ViewStates.Gone;
 		}
@@ -340,8 +348,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 			}
 		}
 
+		/// <summary>
+		/// Does nothing until the location client has connected and given a fix.
+		/// </summary>
 		public async Task<GarvaTra.Core.Models.Address> GeocodeCurrentLocation()
 		{
+			if (lastKnowLocation == null)
+				return null;
+
 			ShowSpinner();
 
 			// Captures the current text before AddressToModel overwrites the model.

@@ -171,26 +171,30 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 		}
 
         /// <summary>
-        /// A new map fragment is added to the container on every OnCreateView call, and OnMapReady
-        /// then adds the pickup marker to that map.
+        /// The map fragment is added to the container on the first OnCreateView call only, since
+        /// the view is kept, and OnMapReady then adds the pickup marker to that map.
         /// </summary>
         private void SetupView()
         {
-            mapFragment = new SupportMapFragment();
-            mapFragment.GetMapAsync(this);
+            if (mapFragment == null)
+            {
+                mapFragment = new SupportMapFragment();
+                mapFragment.GetMapAsync(this);
 
-            FragmentTransaction fragmentTx = Activity.SupportFragmentManager.BeginTransaction();
-            fragmentTx.Add(Resource.Id.current_job_map_container, mapFragment);
-            fragmentTx.Commit();
+                FragmentTransaction fragmentTx = Activity.SupportFragmentManager.BeginTransaction();
+                fragmentTx.Add(Resource.Id.current_job_map_container, mapFragment);
+                fragmentTx.Commit();
+            }
 
 			if (Model != null && Model.CabBookingResponse != null && Model.CabBookingResponse.CabBookingRequest != null) {
 				view.FindViewById<TableRow>(Resource.Id.table_row_notes).Visibility = String.IsNullOrEmpty (Model.CabBookingResponse.CabBookingRequest.Notes) ? ViewStates.Gone : ViewStates.Visible;
 			}
 
 			// The driver actions appear only for a plain booking view whose status is not
-			// completed or passenger on board.
-			var isActionable = !IsCancellation && !IsConfirmation && !IsAlert && Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.Complete &&
-				                         Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.PassengerOnBoard;
+			// completed or passenger on board; without a booking yet, the current booking is
+			// still being fetched for it.
+			var isActionable = !IsCancellation && !IsConfirmation && !IsAlert && (Model.CabBookingResponse == null || Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.Complete &&
+				                         Model.CabBookingResponse.BookingResponseStatus != BookingResponseStatus.PassengerOnBoard);
 			
 			view.FindViewById<LinearLayout> (Resource.Id.currentjob_action_panel).Visibility = isActionable ? ViewStates.Visible : ViewStates.Gone;
 
@@ -248,10 +252,15 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
                     bookingService = TinyIoC.TinyIoCContainer.Current.Resolve<BookingService>();
                     var bookingGuid = Model.CabBookingResponse.CabBookingRequest.BookingIdGuid;
 
-                    // The continuation runs whether or not the confirmation succeeded, so the
-                    // toast and the navigation to item 90400 always follow.
+                    // The toast and the navigation to item 90400 follow only a confirmation the
+                    // server accepted; otherwise the driver is told and stays here.
                     await bookingService.ConfirmPreBooking(bookingGuid).ContinueWith((task) =>
                     {
+                        if (task.IsFaulted || !task.Result)
+                        {
+                            Activity.RunOnUiThread(() => Toast.MakeText(Activity, "Failed to Confirm Booking", ToastLength.Short).Show());
+                            return;
+                        }
                         Activity.RunOnUiThread(() =>
                             {
                                 Toast.MakeText(Activity, "Booking Confirmed", ToastLength.Short).Show();
@@ -355,8 +364,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
             // event only when a button is clicked.
             dialogFragment.OnDismissed += (sender, args) =>
                 {
-                    // The returned task is not awaited, so an exception thrown during cancellation
-                    // is not seen by this handler.
+                    // The returned task is not awaited; CancelDialogHandler reports a failed
+                    // cancellation itself.
                     CancelDialogHandler(sender, args);
                 };
         }
@@ -369,7 +378,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
         {
             if(args.Confirmed != false)
             {
-                var result = await bookingService.CancelBooking(Model.CabBookingResponse, args.Text);
+                var result = false;
+                try
+                {
+                    result = await bookingService.CancelBooking(Model.CabBookingResponse, args.Text);
+                }
+                catch (System.Net.WebException)
+                {
+                }
                 
                 if(result == true)
                 {
@@ -395,7 +411,9 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
         /// </summary>
         private void UpdateView()
         {
-            if (view != null && model != null)
+            // Activity is null once the fragment is detached, e.g. when a fetch ends after the
+            // user has left.
+            if (view != null && model != null && Activity != null)
             {
 				if (Model.CabBookingResponse != null)
 				{
@@ -426,7 +444,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 
         private void CheckHistoricJobStatus()
         {
-			if (Model.CabBookingResponse.BookingResponseStatus == BookingResponseStatus.PassengerOnBoard)
+			if (Model.CabBookingResponse != null && Model.CabBookingResponse.BookingResponseStatus == BookingResponseStatus.PassengerOnBoard)
 			{
 				NavigateTo (90500);
 			}

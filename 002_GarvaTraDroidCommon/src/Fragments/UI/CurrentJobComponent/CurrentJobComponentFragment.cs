@@ -167,6 +167,10 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
         }
         void InitUI()
         {
+            // The kept view keeps its pager, pages and handlers, so a second OnCreateView adds
+            // none again.
+            if (fragmentAdapter != null)
+                return;
             InitialFragmentPagerConfig();
             viewPager.SwipeEnabled = false;
             viewPager.Adapter = fragmentAdapter;
@@ -257,7 +261,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
             // whose events change page models without switching to the UI thread.
             bookingService.GetCurrentBooking().ContinueWith(tsk =>
             {
-                if (tsk.IsCompleted && !tsk.IsFaulted)
+                if (tsk.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                 {
                     var currentBooking = tsk.Result;
                     model.UpdateWithCabBookingResponse(currentBooking);

@@ -63,9 +63,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
             }
 
             btnOpenDatePicker = view.FindViewById<Button>(Resource.Id.btnDatePicker);
-            // The guard stops a second click handler being added when the cached view is reused.
-            // The immediate button below has no such guard, so its handler is added again on each
-            // recreate.
+            // The guard stops a second click handler being added when the cached view is reused;
+            // the immediate button below has the same guard.
             if (!btnOpenDatePicker.HasOnClickListeners)
             {
                 btnOpenDatePicker.Click += delegate
@@ -91,11 +90,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
             }
 
             btnImmediateTime = view.FindViewById<Button>(Resource.Id.btnImmediateTime);
-            btnImmediateTime.Click += delegate
+            if (!btnImmediateTime.HasOnClickListeners)
             {
-                Model.Immediately = true;
-                UpdateUI();
-            };
+                btnImmediateTime.Click += delegate
+                {
+                    Model.Immediately = true;
+                    UpdateUI();
+                };
+            }
 
             UpdateUI();
 
@@ -124,11 +126,12 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
 
         private string GetDateString(DateTime dateTime)
         {
-            // Day-of-year differences ignore the year. A date in early January picked in late
-            // December gives a large negative difference, so it shows as "Today".
-            bool isToday = (dateTime.DayOfYear - DateTime.Now.DayOfYear) < 1;
-            bool isTomorrow = (dateTime.DayOfYear - DateTime.Now.DayOfYear) == 1;
-            bool isThisWeek = (dateTime.DayOfYear - DateTime.Now.DayOfYear) < 7;
+            // Whole days between the dates, so a date in early January picked in late December
+            // counts the days across the new year.
+            var days = (dateTime.Date - DateTime.Now.Date).Days;
+            bool isToday = days < 1;
+            bool isTomorrow = days == 1;
+            bool isThisWeek = days < 7;
             bool isMorning = dateTime.Hour < 12;
 
             if (Model.Immediately)

@@ -215,13 +215,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
 
         private void SetupPagerViews()
         {
-            // Card is not setup & user has not selected a payment method yet so include them
-            if (!Model.HasPaymentCard && Model.PaymentOptionsModel.SelectedPaymentOption == null)
+            // Card is not setup & user has not selected a payment method yet so include them; a
+            // screen restored with no pages yet starts from them too
+            if ((!Model.HasPaymentCard || fragmentAdapter == null) && Model.PaymentOptionsModel.SelectedPaymentOption == null)
             {
                 if(JobBookingViewType != JobBookingViewType.CardSetupOnly)
                 {
                     // This builds the adapter only; it is attached to the ViewPager in InitUI,
-                    // which is why InitUI follows SetupPagerViews in CheckUserHasValidcard.
+                    // which calls SetupPagerViews first.
                     InitialFragmentPagerConfig();
                 }
                 else
@@ -236,8 +237,9 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
                 PaymentSetupFragmentPagerConfig();
             }
 
-            // A payment option is selected and the card setup page is still shown so remove the card setup 
-            else if(Model.PaymentOptionsModel.SelectedPaymentOption != null && fragmentAdapter.Fragments.Any(x => x is PaymentCardSetupFragment))
+            // A payment option is selected and the card setup page is still shown (or, on a restored
+            // screen, no pages yet) so remove the card setup 
+            else if(Model.PaymentOptionsModel.SelectedPaymentOption != null && (fragmentAdapter == null || fragmentAdapter.Fragments.Any(x => x is PaymentCardSetupFragment)))
             {
                 NoPaymentSetupFragmentPagerConfig();
             }
@@ -382,8 +384,9 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
                 {
                     driverService.GetOperatorDuty().ContinueWith(t =>
                     {
-                        // On failure the switch keeps its current state and no message is shown.
-                        if (t.IsCompleted && !t.IsFaulted)
+                        // On failure, or once the fragment is detached, the switch keeps its
+                        // current state and no message is shown.
+                        if (t.IsCompleted && !t.IsFaulted && Activity != null)
                         {
                             Activity.RunOnUiThread(() =>
                             {
@@ -482,10 +485,9 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
 
             viewPager.Adapter = fragmentAdapter;
 
-            // Index 5 addresses the card setup page when the personal details page is present
-            // (operator: details, pickup, destinations, date, payment, card, summary). For a
-            // passenger the list is one shorter, so 5 lands on the summary page instead.
-            viewPager.SetCurrentItem(5, true);
+            // The card setup page: index 5 for an operator (details, pickup, destinations, date,
+            // payment, card, summary), 4 for a passenger, whose list has no details page.
+            viewPager.SetCurrentItem(fragmentAdapter.Fragments.FindIndex(x => x is PaymentCardSetupFragment), true);
 
 
             fragmentAdapter.NotifyDataSetChanged();
@@ -673,8 +675,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
 
         /// <summary>
         /// Resolving whether the user already holds a credit card decides which page set is shown.
-        /// The continuation reads task.Result, so a failed call surfaces there and the pager is not
-        /// rebuilt from it.
+        /// The continuation runs on the UI thread, where the pager may be changed; it reads
+        /// task.Result, so a failed call surfaces there and the pager is not rebuilt from it.
         /// </summary>
         private async Task CheckUserHasValidcard()
         {
@@ -684,11 +686,9 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
                 var availablePaymentTypes = task.Result;
                 Model.HasPaymentCard = availablePaymentTypes.Contains(PaymentType.Card);
 
-                // The continuation may run off the UI thread; InitUI marshals the adapter and
-                // title onto the UI thread, but SetupPagerViews itself touches the pager directly.
-                SetupPagerViews();
+                // InitUI runs SetupPagerViews itself, once.
                 InitUI();
-            });
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
     }

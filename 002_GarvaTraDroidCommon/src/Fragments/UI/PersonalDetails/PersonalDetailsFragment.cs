@@ -22,6 +22,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.PersonalDetails
         
         EditText name;
         EditText mobile;
+        bool modelEventBound;
         public PersonalDetailsFragment()
         {
             this.Model = new PersonalDetailsModel();
@@ -47,10 +48,16 @@ namespace GarvaTra.Droid.Common.Fragments.UI.PersonalDetails
             }
             this.FindControls();
 
-            this.Model.OnUpdated += (object sender, EventArgs e) =>
+            // The pager recreates this page's view as the user swipes, so the handler is added
+            // once.
+            if (!this.modelEventBound)
             {
-                this.UpdateForm();
-            };
+                this.Model.OnUpdated += (object sender, EventArgs e) =>
+                {
+                    this.UpdateForm();
+                };
+                this.modelEventBound = true;
+            }
 
             this.UpdateForm();
 

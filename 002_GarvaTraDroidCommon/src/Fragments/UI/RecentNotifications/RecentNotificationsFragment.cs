@@ -128,14 +128,22 @@ namespace GarvaTra.Droid.Common.Fragments.UI.RecentNotifications
 
         /// <summary>
         /// Setting RecentMessages raises the model event, which calls BindList, and BindList hides
-        /// the progress bar again.
+        /// the progress bar again; a failed request hides it here and says so.
         /// </summary>
         private async Task LoadData()
         {
             ShowProgress();
 
-            // update Model
-            Model.RecentMessages = await driverService.GetRecentMessages();
+            try
+            {
+                // update Model
+                Model.RecentMessages = await driverService.GetRecentMessages();
+            }
+            catch (System.Net.WebException)
+            {
+                HideProgress();
+                Toast.MakeText(Activity, "Failed to connect to the server", ToastLength.Short).Show();
+            }
         }
 
 		private void BindEvents()
