@@ -49,7 +49,8 @@ namespace GarvaTra.Droid.CustomerApp.Services
                         parameters.Add(key, data.Get(key));
 
                     // "last_msg" keeps the booking response of the latest message.
-                    StoreMessageJson(Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse));
+                    message = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
+                    StoreMessageJson(message);
                 }
                 else if(cancelNotfication != null)
                 {

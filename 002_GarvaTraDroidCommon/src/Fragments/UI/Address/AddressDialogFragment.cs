@@ -210,8 +210,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 		}
 
 		/// <summary>
-		/// The focus handlers write typed text into the caller's model as it is typed, so an edit
-		/// puts back the values it opened with.
+		/// The focus handlers write typed text into the caller's model as it is typed, so
+		/// cancelling an edit puts back the values the dialog opened with.
 		/// </summary>
 		void CancelClicked()
 		{
