@@ -314,7 +314,18 @@ namespace GarvaTra.Droid.CustomerApp
 	    {
                 ProgressBar.Show(this);
 	            var bookingService = TinyIoCContainer.Current.Resolve<BookingService>();
-	            var bookingData = await bookingService.GetPassengerBookingData();
+	            PassengerBookingsData bookingData;
+	            try
+	            {
+	                bookingData = await bookingService.GetPassengerBookingData();
+	            }
+	            catch (System.Net.WebException)
+	            {
+	                // A failed call ends the wait with a message instead of an escaped exception.
+	                ProgressBar.Hide(this);
+	                Dialogs.ShowStandardAlertModal(this, "Booking failed", "The booking could not be loaded. Please try again.");
+	                return;
+	            }
 	            var job = bookingData.RecentJobs.FirstOrDefault(x => x.CabBookingRequest.BookingIdGuid == bookingId);        
                OpenJobBookingFragment(JobBookingViewType.Passenger, job);
                 ProgressBar.Hide(this);
