@@ -8,6 +8,7 @@ using GarvaTra.Core.Persistence;
 using GarvaTra.Core.Models.GarvaTraAPIResponses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using GarvaTra.Core.Extensions;
 
 namespace GarvaTra.Core.Services
 {
@@ -213,9 +214,7 @@ namespace GarvaTra.Core.Services
 
 			// Reads the "status" field of the JSON reply; only the exact string "success" counts
 			// as a successful cancellation, and no reply or no status is a failure.
-			var status = cancelResponse != null ? cancelResponse["status"] : null;
-
-			var success = status != null && status.ToString() == "success";
+			var success = cancelResponse.HasStatus("success");
 			// The local row is marked cancelled only after the server confirms, and a booking with
 			// no local row still reports success.
 			if (success)
@@ -356,7 +355,7 @@ namespace GarvaTra.Core.Services
 			var retJObj = await urlSvc.LoadUrlAsync<PassengerOnBoardRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/PassengerOnBoard", poSvc, true);
 
 			// The reply is treated as a JSON object whose "status" value must equal "success".
-			var success = retJObj != null && retJObj["status"] != null && retJObj["status"].ToString() == "success";
+			var success = retJObj.HasStatus("success");
 
 			return success;
 		}
@@ -389,7 +388,7 @@ namespace GarvaTra.Core.Services
 			// type.
 			var retJObj = await urlSvc.LoadUrlAsync<TakePaymentRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/TakePayment", s, true);
 
-			var success = retJObj != null && retJObj["status"] != null && retJObj["status"].ToString() == "success";
+			var success = retJObj.HasStatus("success");
 
 			return success;
 		}
@@ -412,8 +411,7 @@ namespace GarvaTra.Core.Services
 			};
 
 			var jParsed = await urlSvc.LoadUrlAsync<ConfirmPreBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/ConfirmPreBooking", s, true);
-			var status = jParsed != null ? jParsed["status"] : null;
-			var success = status != null && status.ToString() == "success";
+			var success = jParsed.HasStatus("success");
 
 			return success ;
 		}

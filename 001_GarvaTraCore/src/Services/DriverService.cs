@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using GarvaTra.Core.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using GarvaTra.Core.Extensions;
 using GarvaTra.Core.Models.GarvaTraAPIResponses;
 using GarvaTra.Core.Persistence.Model;
 using GarvaTra.Core.Persistence;
@@ -376,7 +377,7 @@ namespace GarvaTra.Core.Services
                 new PassengerOnBoardRequest { BookingId = bookingId });
 
             //check if status is success; no reply or no status is a failure
-            return request != null && request["status"] != null && request["status"].ToString() == "success";
+            return request.HasStatus("success");
         }
 
         public async Task<List<RecentMessage>> GetRecentMessages()

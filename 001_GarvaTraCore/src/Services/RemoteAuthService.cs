@@ -201,7 +201,7 @@ namespace GarvaTra.Core.Services
                 new { oldpassword, newpassword}, true);
 
             // Only the exact status "ok" counts as success; no reply or no "status" is a failure.
-            return obj != null && obj["status"] != null && obj["status"].ToString() == "ok";
+            return obj.HasStatus("ok");
         }
     }
 }
