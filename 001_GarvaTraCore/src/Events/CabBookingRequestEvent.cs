@@ -11,9 +11,9 @@ namespace GarvaTra.Core.Events
     {
         public CabBookingRequest CabBookingRequest { get; set; }
 
-        public CabBookingRequestEvent(CabBookingRequest cabBookingRequestEvent)
+        public CabBookingRequestEvent(CabBookingRequest cabBookingRequest)
         {
-            CabBookingRequest = cabBookingRequestEvent;
+            CabBookingRequest = cabBookingRequest;
         }
     }
 }

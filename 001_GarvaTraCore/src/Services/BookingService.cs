@@ -114,7 +114,6 @@ namespace GarvaTra.Core.Services
 					PreBookDate = response.CabBookingRequest.PreBookDate,
 					
 				};
-				pickupAddress = null;
 			}
 
 			//Save the serialized booking responsse
@@ -204,13 +203,13 @@ namespace GarvaTra.Core.Services
 
 		public async Task<bool> CancelBooking(string bookingId, string reason)
 		{
-			var s = new CancelBookingRequest
+			var cancelRequest = new CancelBookingRequest
 			{
 				BookingId = bookingId,
 				Reason = reason
 			};
 
-			var cancelResponse = await urlSvc.LoadUrlAsync<CancelBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/CancelBooking", s, true);
+			var cancelResponse = await urlSvc.LoadUrlAsync<CancelBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/CancelBooking", cancelRequest, true);
 
 			// Reads the "status" field of the JSON reply; only the exact string "success" counts
 			// as a successful cancellation, and no reply or no status is a failure.
@@ -298,12 +297,7 @@ namespace GarvaTra.Core.Services
 
 		public async Task<Booking> GetBookingByGuid(string guid)
 		{
-			var bookings = await dbSvc.Connection.Table<Persistence.Model.Booking>().ToListAsync();
-
-			var booking = bookings.FirstOrDefault((x) => x.BookingGuid == guid);
-			// This query result replaces the match found in the full table list above, so the
-			// returned booking comes from the filtered lookup.
-			booking = await dbSvc.Connection.Table<Persistence.Model.Booking>()
+			var booking = await dbSvc.Connection.Table<Persistence.Model.Booking>()
 						.Where(c => c.BookingGuid == guid).FirstOrDefaultAsync();
 
 			// The address is attached only when the booking exists and has a linked address id.
@@ -347,12 +341,12 @@ namespace GarvaTra.Core.Services
 
 		public async Task<bool> PassengerOnBoard(string bookingGuid)
 		{
-			var poSvc = new PassengerOnBoardRequest
+			var passengerOnBoardRequest = new PassengerOnBoardRequest
 			{
 				BookingId = bookingGuid
 			};
 
-			var retJObj = await urlSvc.LoadUrlAsync<PassengerOnBoardRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/PassengerOnBoard", poSvc, true);
+			var retJObj = await urlSvc.LoadUrlAsync<PassengerOnBoardRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/PassengerOnBoard", passengerOnBoardRequest, true);
 
 			// The reply is treated as a JSON object whose "status" value must equal "success".
 			var success = retJObj.HasStatus("success");
@@ -362,7 +356,7 @@ namespace GarvaTra.Core.Services
 
 		public async Task<bool> CallNow(double lat, double lng)
 		{
-			var s = new UpdatePassengerLocationModel
+			var location = new UpdatePassengerLocationModel
 			{
 				Lat = lat,
 				Lng = lng
@@ -370,14 +364,14 @@ namespace GarvaTra.Core.Services
 
 			// Sends the passenger's current coordinates; the server reply is read directly as a
 			// boolean.
-			var ret = await urlSvc.LoadUrlAsync<UpdatePassengerLocationModel, bool>("https://api.taxi-booking.example//api/cabgoapi/UpdatePassengerLocation", s, true);
+			var ret = await urlSvc.LoadUrlAsync<UpdatePassengerLocationModel, bool>("https://api.taxi-booking.example//api/cabgoapi/UpdatePassengerLocation", location, true);
 			return ret;
 		}
 		#region Payments
 
 		public async Task<bool> TakePayment(string bookingGuid, Models.Enums.PaymentType paymentType, decimal amount)
 		{
-			var s = new TakePaymentRequest
+			var paymentRequest = new TakePaymentRequest
 			{
 				BookingId = bookingGuid,
 				PaymentType = paymentType,
@@ -386,7 +380,7 @@ namespace GarvaTra.Core.Services
 
 			// The amount is sent as given, with no local check on its value or on the payment
 			// type.
-			var retJObj = await urlSvc.LoadUrlAsync<TakePaymentRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/TakePayment", s, true);
+			var retJObj = await urlSvc.LoadUrlAsync<TakePaymentRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/TakePayment", paymentRequest, true);
 
 			var success = retJObj.HasStatus("success");
 
@@ -405,12 +399,12 @@ namespace GarvaTra.Core.Services
 
 		public async Task<bool> ConfirmPreBooking(string bookingGuid)
 		{
-			var s = new ConfirmPreBookingRequest
+			var confirmRequest = new ConfirmPreBookingRequest
 			{
 				BookingGuid = bookingGuid
 			};
 
-			var jParsed = await urlSvc.LoadUrlAsync<ConfirmPreBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/ConfirmPreBooking", s, true);
+			var jParsed = await urlSvc.LoadUrlAsync<ConfirmPreBookingRequest, JObject>("https://api.taxi-booking.example//api/cabgoapi/ConfirmPreBooking", confirmRequest, true);
 			var success = jParsed.HasStatus("success");
 
 			return success ;

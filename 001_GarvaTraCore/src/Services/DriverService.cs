@@ -271,7 +271,7 @@ namespace GarvaTra.Core.Services
                 else
                 {
                     //delete offers received more than an hour ago
-                    var result = await dbService.Connection.ExecuteAsync("delete from CurrentOffer where LocalTimeReceived < :date",
+                    await dbService.Connection.ExecuteAsync("delete from CurrentOffer where LocalTimeReceived < :date",
                         DateTime.Now.AddHours(-1));
 
                     return false;
@@ -311,7 +311,7 @@ namespace GarvaTra.Core.Services
 
         public async Task<CabBookingResponse> AcceptOffer(CurrentOffer offer)
         {
-            var bookingResponce = new CabBookingResponse
+            var bookingResponse = new CabBookingResponse
             {
                 CabBookingRequest = JsonConvert.DeserializeObject<CabBookingRequest>(offer.CabBookingRequest),
                 BookingResponseStatus = BookingResponseStatus.DriverAccepted,
@@ -319,7 +319,7 @@ namespace GarvaTra.Core.Services
                 StatusOk = true
             };
 
-            var updatedBooking = await bookingService.AcceptBooking(bookingResponce);
+            var updatedBooking = await bookingService.AcceptBooking(bookingResponse);
 
             // Status is updated only when the server confirmed DriverAccepted, but the local offer
             // below is deleted in every case once AcceptBooking returns.
@@ -351,12 +351,10 @@ namespace GarvaTra.Core.Services
 
         public async Task<Booking> GetCurrentBooking()
         {
-            var request = await urlService.LoadUrlAsync<CabBookingResponse>(
-                "https://system2.dispatch.example//api/cabgoapi/CurrentBooking");
-
             // A null response means there is no current booking, and null is returned without
             // touching local booking state.
-            var bookingResponse = request as CabBookingResponse;
+            var bookingResponse = await urlService.LoadUrlAsync<CabBookingResponse>(
+                "https://system2.dispatch.example//api/cabgoapi/CurrentBooking");
 
             if (bookingResponse == null)
                 return null;
@@ -372,12 +370,12 @@ namespace GarvaTra.Core.Services
         public async Task<bool> PassengerOnBoard(string bookingId)
         {
             //call the webservice
-            var request = await urlService.LoadUrlAsync<PassengerOnBoardRequest, JObject>(
+            var reply = await urlService.LoadUrlAsync<PassengerOnBoardRequest, JObject>(
                 "https://system2.dispatch.example//api/cabgoapi/PassengerOnBoard",
                 new PassengerOnBoardRequest { BookingId = bookingId });
 
             //check if status is success; no reply or no status is a failure
-            return request.HasStatus("success");
+            return reply.HasStatus("success");
         }
 
         public async Task<List<RecentMessage>> GetRecentMessages()

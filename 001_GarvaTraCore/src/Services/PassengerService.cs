@@ -24,14 +24,14 @@ namespace GarvaTra.Core.Services
         {
             // This call passes false as the last argument to LoadUrlAsync, while the other two
             // pass true.
-            var PingResponse = await urlService.LoadUrlAsync<List<Charity>>("https://system2.taxi.example//api/cabgoapi/GetCharities", false);
-            return PingResponse;
+            var charities = await urlService.LoadUrlAsync<List<Charity>>("https://system2.taxi.example//api/cabgoapi/GetCharities", false);
+            return charities;
         }
 
         public async Task<List<PaymentType>> AvailablePaymentTypes()
         {
-            var PingResponse = await urlService.LoadUrlAsync<List<PaymentType>>("https://system2.taxi.example//api/cabgoapi/AvailablePaymentTypes",true);
-            return PingResponse;
+            var paymentTypes = await urlService.LoadUrlAsync<List<PaymentType>>("https://system2.taxi.example//api/cabgoapi/AvailablePaymentTypes",true);
+            return paymentTypes;
         }
 
 
@@ -43,8 +43,8 @@ namespace GarvaTra.Core.Services
         {
             var request=  new IsIIDGCMRegisteredModel();
             request.InstanceId = iid;
-            var PingResponse = await urlService.LoadUrlAsync<IsIIDGCMRegisteredModel, bool>("https://system2.taxi.example//api/cabgoapi/GetIsIIDGCMRegistered", request,true);
-            return PingResponse;
+            var isIIDGCMRegistered = await urlService.LoadUrlAsync<IsIIDGCMRegisteredModel, bool>("https://system2.taxi.example//api/cabgoapi/GetIsIIDGCMRegistered", request,true);
+            return isIIDGCMRegistered;
         }
     }
 }

@@ -34,8 +34,6 @@ namespace GarvaTra.Core.Services
         /// </summary>
         public async Task<TokenResponseModel> Login(string username, string password)
         {
-            var data = new LoginResponse();
-
             var request = GetRequest("Token");
             request.Method = "POST";
 

@@ -21,9 +21,9 @@ namespace GarvaTra.Core.Events.Customer
     {
         public CabBookingResponse CabBookingResponse { get; set; }
 
-        public JobAcceptedEventArgs(CabBookingResponse cabBookingRequestEvent)
+        public JobAcceptedEventArgs(CabBookingResponse cabBookingResponse)
         {
-            CabBookingResponse = cabBookingRequestEvent;
+            CabBookingResponse = cabBookingResponse;
         }
     }
 
@@ -31,9 +31,9 @@ namespace GarvaTra.Core.Events.Customer
     {
         public CabBookingResponse CabBookingResponse { get; set; }
 
-        public PaymentTakenEventArgs(CabBookingResponse cabBookingRequestEvent)
+        public PaymentTakenEventArgs(CabBookingResponse cabBookingResponse)
         {
-            CabBookingResponse = cabBookingRequestEvent;
+            CabBookingResponse = cabBookingResponse;
         }
     }
 }

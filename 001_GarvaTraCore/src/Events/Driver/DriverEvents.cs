@@ -11,9 +11,9 @@ namespace GarvaTra.Core.Events.Driver
     {
         public CabBookingRequest CabBookingRequest { get; set; }
 
-        public JobOfferReceivedEventArgs(CabBookingRequest cabBookingRequestEvent)
+        public JobOfferReceivedEventArgs(CabBookingRequest cabBookingRequest)
         {
-            CabBookingRequest = cabBookingRequestEvent;
+            CabBookingRequest = cabBookingRequest;
         }
     }
 
@@ -34,9 +34,9 @@ namespace GarvaTra.Core.Events.Driver
     {
         public CancelBookingNotice CancelBookingNotice { get; set; }
 
-        public JobCancelledEventArgs(CancelBookingNotice cancelBookingRequestEvent)
+        public JobCancelledEventArgs(CancelBookingNotice cancelBookingNotice)
         {
-            CancelBookingNotice = cancelBookingRequestEvent;
+            CancelBookingNotice = cancelBookingNotice;
         }
 
         /// <summary>
