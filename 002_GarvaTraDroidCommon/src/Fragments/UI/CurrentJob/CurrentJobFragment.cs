@@ -15,6 +15,8 @@ using GarvaTra.Core.Models.GarvaTraAPIResponses.Enums;
 using GarvaTra.Core.Services;
 using Android.Support.V7.App;
 using Android.Content;
+using GarvaTra.Droid.Common.Navigation;
+using GarvaTra.Droid.Common.Receivers;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 {
@@ -87,7 +89,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 			GetArgs ();
 
 			// Runs before the view exists; if the booking already has the passenger on board, it
-			// broadcasts navigation to item 90500 straight away.
+			// broadcasts navigation to the current jobs straight away.
 			CheckHistoricJobStatus();
 
             bookingService = TinyIoC.TinyIoCContainer.Current.Resolve<BookingService>();
@@ -252,7 +254,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
                     bookingService = TinyIoC.TinyIoCContainer.Current.Resolve<BookingService>();
                     var bookingGuid = Model.CabBookingResponse.CabBookingRequest.BookingIdGuid;
 
-                    // The toast and the navigation to item 90400 follow only a confirmation the
+                    // The toast and the navigation to the duty view follow only a confirmation the
                     // server accepted; otherwise the driver is told and stays here.
                     await bookingService.ConfirmPreBooking(bookingGuid).ContinueWith((task) =>
                     {
@@ -266,14 +268,14 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
                                 Toast.MakeText(Activity, "Booking Confirmed", ToastLength.Short).Show();
                             });
 
-                        NavigateTo(90400);
+                        NavigateTo(Locations.DutyFragmentFragment);
                     });
                 };
 
                 btnConfirmCancel.Click += (object sender, EventArgs e) =>
                 {
                     Toast.MakeText(Activity, "Booking NOT Confirmed", ToastLength.Short).Show();
-                    NavigateTo(90400);
+                    NavigateTo(Locations.DutyFragmentFragment);
                 };
 
                 eventsBound = true;
@@ -281,14 +283,12 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 		}
 
         /// <summary>
-        /// On success the status becomes PassengerOnBoard and the app navigates to item 90000; on
+        /// On success the status becomes PassengerOnBoard and the app navigates to the current job; on
         /// failure it only shows a toast.
         /// </summary>
         private async Task BtnPassengerOnBoard_Click(object sender, EventArgs e)
         {
-			var result = false;
-            var success = await bookingService.PassengerOnBoard(Model.CabBookingResponse.CabBookingRequest.BookingIdGuid);
-            result = success;
+            var result = await bookingService.PassengerOnBoard(Model.CabBookingResponse.CabBookingRequest.BookingIdGuid);
 
 			if (Activity != null)
             {
@@ -314,7 +314,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
                 {
                     Toast.MakeText(Activity, "Passenger On Board Confirmed", ToastLength.Short).Show();
                 });
-            NavigateTo(90000);
+            NavigateTo(Locations.CurrentJobComponentFragment);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
         private void ShowCancelledJobView()
         {
 			var broadcastIntent = new Intent ();
-			broadcastIntent.SetAction ("com.norveza.cabgodriver.NavigationReceiver");
+			broadcastIntent.SetAction (DriverReceiverTypes.Navigation);
 
 			string cabBookingResponseJson = JsonConvert.SerializeObject(Model.CabBookingResponse);
 			broadcastIntent.PutExtra ("cabBookingResponseJson", cabBookingResponseJson);
@@ -339,7 +339,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 		private void NavigateTo(int navItemId)
 		{
 			var broadcastIntent = new Intent ();
-			broadcastIntent.SetAction ("com.norveza.cabgodriver.NavigationReceiver");
+			broadcastIntent.SetAction (DriverReceiverTypes.Navigation);
 			broadcastIntent.PutExtra ("navItemId", navItemId);
 			if (Model.CabBookingResponse != null) {
 				broadcastIntent.PutExtra ("cabBookingResponseJson", JsonConvert.SerializeObject(Model.CabBookingResponse));
@@ -420,18 +420,17 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
 					var cabBookingResponse = Model.CabBookingResponse;
 					Activity.RunOnUiThread(() =>
 					{
-						string viewDate = "";
 						// Example: a booking on 3 March at 14:05 shows as "03/03/2024 at 14:05",
 						// in the format of the device culture.
-						viewDate = String.Format("{0} at {1}", cabBookingResponse.CabBookingRequest.BookingDate.ToShortDateString(), cabBookingResponse.CabBookingRequest.BookingDate.ToShortTimeString());
+						var viewDate = String.Format("{0} at {1}", cabBookingResponse.CabBookingRequest.BookingDate.ToShortDateString(), cabBookingResponse.CabBookingRequest.BookingDate.ToShortTimeString());
 						confirmDate.Text = viewDate;
 
-						var streetTownCounty = cabBookingResponse.CabBookingRequest.PickUpAddress;
+						var pickUpAddress = cabBookingResponse.CabBookingRequest.PickUpAddress;
 						// Each address part, the postcode included, ends with a new line.
-						confirmAddress.Text = streetTownCounty.Street + System.Environment.NewLine +
-						streetTownCounty.Town + System.Environment.NewLine +
-						streetTownCounty.County + System.Environment.NewLine +
-						streetTownCounty.PostCode + System.Environment.NewLine;
+						confirmAddress.Text = pickUpAddress.Street + System.Environment.NewLine +
+						pickUpAddress.Town + System.Environment.NewLine +
+						pickUpAddress.County + System.Environment.NewLine +
+						pickUpAddress.PostCode + System.Environment.NewLine;
 
 						confirmPassenger.Text = cabBookingResponse.CabBookingRequest.CustomerName;
 						confirmContactNum.Text = cabBookingResponse.CabBookingRequest.CustomerPhone;
@@ -446,7 +445,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJob
         {
 			if (Model.CabBookingResponse != null && Model.CabBookingResponse.BookingResponseStatus == BookingResponseStatus.PassengerOnBoard)
 			{
-				NavigateTo (90500);
+				NavigateTo (Locations.CurrentJobs);
 			}
         }
 

@@ -208,7 +208,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.JobBooking
 
             // The action string must match the one used when the payment options page broadcasts
             // its selection.
-            Activity.RegisterReceiver(paymentOptionsReceiver, new IntentFilter("garvatra.droid.common.receivers.paymentoptionsreceiver"));
+            Activity.RegisterReceiver(paymentOptionsReceiver, new IntentFilter(ReceiverFilters.PaymentOptionsReceiverAction));
 
             CheckUserHasValidcard();
         }

@@ -23,6 +23,7 @@ using GarvaTra.Core.Models.Enums;
 using Android.Preferences;
 using GarvaTra.Droid.Common.Services;
 using GarvaTra.Droid.Common.Fragments.UI.JobBooking;
+using GarvaTra.Droid.Common.Receivers;
 
 namespace GarvaTra.Droid.Common.Fragments.UI.PaymentOptions
 {
@@ -126,8 +127,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.PaymentOptions
         void BroadcastSelection(PaymentOptions option)
         {
 
-            var broadcastIntent = new Android.Content.Intent("garvatra.droid.common.receivers.paymentoptionsreceiver");
-            broadcastIntent.PutExtra("Selected_Payment_Option", (int)option);
+            var broadcastIntent = new Android.Content.Intent(ReceiverFilters.PaymentOptionsReceiverAction);
+            broadcastIntent.PutExtra(PaymentOptionsReceiverExtras.Selected_Payment_Option, (int)option);
             this.optionSelected = true;
 
             this.Activity.SendBroadcast(broadcastIntent);
