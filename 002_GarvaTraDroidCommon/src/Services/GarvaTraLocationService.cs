@@ -105,7 +105,7 @@ namespace GarvaTra.Droid.Common.Services
 
         #region Implementation of the IConnectionCallbacks
 
-        public void OnConnected(Bundle p0)
+        public void OnConnected(Bundle connectionHint)
         {
             // Passing the client's Looper makes the location callbacks arrive on that looper's
             // thread.

@@ -221,11 +221,11 @@ namespace GarvaTra.Droid.Common.Services
                 float lat = prefs.GetFloat("LastKnownLocation_lat", 0);
                 float lng = prefs.GetFloat("LastKnownLocation_lng", 0);
 
-                var l = new Location("");
-                l.Latitude = lat;
-                l.Longitude = lng;
+                var location = new Location("");
+                location.Latitude = lat;
+                location.Longitude = lng;
 
-                return l;
+                return location;
             }
             set
             {

@@ -101,7 +101,7 @@ namespace GarvaTra.Droid.Common.Adapters.UI
 
 				//initialize the click listeners for the select button, once per row: a recycled row
 				//keeps them, and they read the booking id from the button's tag set below
-				var _btnnew = (View)view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
+				var _btnnew = view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
 				_btnnew.SetOnClickListener (new SelectClickListener (this.context, this));
 				_btnnew.Click += (object sender, EventArgs e) => 
 				{
@@ -131,7 +131,7 @@ namespace GarvaTra.Droid.Common.Adapters.UI
 			_item_detail_notes.Text 			= _item.CabBookingRequest.Notes;
 
 
-			var _btnselect = (View)view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
+			var _btnselect = view.FindViewById<Button> (Resource.Id.ad_expandable_list_item_select_btnselect);
 			// The tag carries the booking id so the select listeners can recover it from the
 			// clicked view alone.
 			_btnselect.Tag = _item.CabBookingRequest.BookingIdGuid;

@@ -35,7 +35,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 
 		#region Geocoding Related
 		GoogleApiClient googleApiClient;
-		Location lastKnowLocation;
+		Location lastKnownLocation;
 		#endregion
 
 		#region UI Elements
@@ -353,7 +353,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 		/// </summary>
 		public async Task<GarvaTra.Core.Models.Address> GeocodeCurrentLocation()
 		{
-			if (lastKnowLocation == null)
+			if (lastKnownLocation == null)
 				return null;
 
 			ShowSpinner();
@@ -361,13 +361,13 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 			// Captures the current text before AddressToModel overwrites the model.
 			UpdateModel();
 
-			GarvaTra.Core.Models.Address address = await this.googleGeocodeService.ReverseGeocodeAddress(lastKnowLocation.Latitude, lastKnowLocation.Longitude);
+			GarvaTra.Core.Models.Address address = await this.googleGeocodeService.ReverseGeocodeAddress(lastKnownLocation.Latitude, lastKnownLocation.Longitude);
 			// A null result leaves the model and fields unchanged; the coordinates come from the
 			// device, not the lookup.
 			if (address != null)
 			{
-				address.Lat = this.lastKnowLocation.Latitude;
-				address.Lng = this.lastKnowLocation.Longitude;
+				address.Lat = this.lastKnownLocation.Latitude;
+				address.Lng = this.lastKnownLocation.Longitude;
 			}
 
 			AddressToModel(address);
@@ -478,8 +478,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.Address
 		public void OnConnected(Bundle connectionHint)
 		{
 			// May return null when the device has no cached fix; the button is then hidden.
-			lastKnowLocation = LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
-			btnGeocodeCurrentLocation.Visibility = lastKnowLocation != null ? ViewStates.Visible : ViewStates.Gone;
+			lastKnownLocation = LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
+			btnGeocodeCurrentLocation.Visibility = lastKnownLocation != null ? ViewStates.Visible : ViewStates.Gone;
 		}
 
 		public void OnConnectionSuspended(int cause)

@@ -78,7 +78,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComplete
                 Toast.MakeText(Activity, "Please enter the fare", ToastLength.Short).Show();
                 return;
             }
-            var paymentType = ((CurrentJobComponentFragment)ParentFragment).Model.CurrentJobPaymentOptionsModel.SelectedpaymentOption;
+            var paymentType = ((CurrentJobComponentFragment)ParentFragment).Model.CurrentJobPaymentOptionsModel.SelectedPaymentOption;
             var bookingService = TinyIoCContainer.Current.Resolve<BookingService>();
             paymentTaken = await bookingService.TakePayment(model.CabBookingResponse.CabBookingRequest.BookingIdGuid, paymentType, fare);
             if (!paymentTaken)

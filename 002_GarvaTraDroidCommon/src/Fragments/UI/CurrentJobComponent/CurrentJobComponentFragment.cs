@@ -67,17 +67,15 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
         void GetArgs()
         {
             //CurrentJobId
-            var _bookingid = BookingIdArg;
-            if (this.Arguments != null && this.Arguments.ContainsKey(_bookingid))
+            if (this.Arguments != null && this.Arguments.ContainsKey(BookingIdArg))
             {
-                bookingId = this.Arguments.GetString(_bookingid);
+                bookingId = this.Arguments.GetString(BookingIdArg);
             }
-            var cbr = CabBookingRequestArg;
-            if (this.Arguments != null && this.Arguments.ContainsKey(cbr))
+            if (this.Arguments != null && this.Arguments.ContainsKey(CabBookingRequestArg))
             {
                 // The argument is named as a request but is parsed as a CabBookingResponse.
-                var cabBookingRequest = Newtonsoft.Json.JsonConvert.DeserializeObject<GarvaTra.Core.Models.CabBookingResponse>(this.Arguments.GetString(cbr));
-                Model.UpdateWithCabBookingResponse(cabBookingRequest);
+                var cabBookingResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<GarvaTra.Core.Models.CabBookingResponse>(this.Arguments.GetString(CabBookingRequestArg));
+                Model.UpdateWithCabBookingResponse(cabBookingResponse);
             }
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -134,8 +132,6 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
         }
         public void MovePrev()
         {
-            var cur = viewPager.CurrentItem;
-            var item = fragmentAdapter.Fragments[cur];
             // No guard for the first page; the pager is asked for position -1.
             viewPager.CurrentItem = viewPager.CurrentItem - 1;
             fragmentAdapter.Fragments[viewPager.CurrentItem].UpdateOnPageSelected();
@@ -201,53 +197,53 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
             // Child fragment manager, since the pages are nested inside this fragment.
             fragmentAdapter = new UIFragmentAdapter(this.ChildFragmentManager);
             fragmentPages = new List<UIViewPagerFragmentBase>();
-            var f0 = new CurrentJobWaypoints.CurrentJobWaypointsFragment(Model.CurrentJobWaypointsModel);
-            var f1 = new CurrentJobPaymentOptions.CurrentJobPaymentOptionsFragment(Model.CurrentJobPaymentOptionsModel);
-            var f3 = new CurrentJobComplete.CurrentJobCompleteFragment(Model.CurrentJobCompleteModel);
-            var f4 = new CurrentJobFinalOverview.CurrentJobFinalOverviewFragment(Model.CurrentJobFinalOverviewModel);
+            var waypointsFragment = new CurrentJobWaypoints.CurrentJobWaypointsFragment(Model.CurrentJobWaypointsModel);
+            var paymentOptionsFragment = new CurrentJobPaymentOptions.CurrentJobPaymentOptionsFragment(Model.CurrentJobPaymentOptionsModel);
+            var completeFragment = new CurrentJobComplete.CurrentJobCompleteFragment(Model.CurrentJobCompleteModel);
+            var finalOverviewFragment = new CurrentJobFinalOverview.CurrentJobFinalOverviewFragment(Model.CurrentJobFinalOverviewModel);
 
-            fragmentPages.Add(f0);
+            fragmentPages.Add(waypointsFragment);
             // Each page's OnMoveNext jumps to a fixed pager index, so these numbers must match the
             // order pages are added to fragmentPages.
-            f0.OnMoveNext += (object sender, EventArgs e) =>
+            waypointsFragment.OnMoveNext += (object sender, EventArgs e) =>
             {
                 viewPager.SetCurrentItem(1, false);
             };
             // Model events push replaced sub-models into the already built page fragments.
             Model.OnUpdateCurrentJobWaypointsModel += (sender, e) =>
             {
-                f0.Model = Model.CurrentJobWaypointsModel;
+                waypointsFragment.Model = Model.CurrentJobWaypointsModel;
             };
 
-            f1.OnMoveNext += (object sender, EventArgs e) =>
+            paymentOptionsFragment.OnMoveNext += (object sender, EventArgs e) =>
             {
                 viewPager.SetCurrentItem(2, false);
             };
-            fragmentPages.Add(f1);
+            fragmentPages.Add(paymentOptionsFragment);
 
-            f3.OnMoveNext += (object sender, EventArgs e) =>
+            completeFragment.OnMoveNext += (object sender, EventArgs e) =>
             {
                 viewPager.SetCurrentItem(3, false);
             };
-            fragmentPages.Add(f3);
+            fragmentPages.Add(completeFragment);
             Model.OnUpdateCurrentJobCompleteModel += (sender, e) =>
             {
-                f3.Model = Model.CurrentJobCompleteModel;
+                completeFragment.Model = Model.CurrentJobCompleteModel;
             };
 
             Model.OnUpdateCurrentJobFinalOverviewModel += (sender, e) =>
             {
-                f4.Model = Model.CurrentJobFinalOverviewModel;
+                finalOverviewFragment.Model = Model.CurrentJobFinalOverviewModel;
             };
-            fragmentPages.Add(f4);
+            fragmentPages.Add(finalOverviewFragment);
 
             // When completion data changes, the fare and response are copied into the overview
             // model and pushed to the final page.
-            f3.OnModelUpdated += (sender, e) =>
+            completeFragment.OnModelUpdated += (sender, e) =>
             {
-                Model.CurrentJobFinalOverviewModel.CabBookingResponse = f3.Model.CabBookingResponse;
-                Model.CurrentJobFinalOverviewModel.FarePrice = f3.Model.FarePrice;
-                f4.Model = Model.CurrentJobFinalOverviewModel;
+                Model.CurrentJobFinalOverviewModel.CabBookingResponse = completeFragment.Model.CabBookingResponse;
+                Model.CurrentJobFinalOverviewModel.FarePrice = completeFragment.Model.FarePrice;
+                finalOverviewFragment.Model = Model.CurrentJobFinalOverviewModel;
             };
 
             fragmentAdapter.Fragments = fragmentPages;

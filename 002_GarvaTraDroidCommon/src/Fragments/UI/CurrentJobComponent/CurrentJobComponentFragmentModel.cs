@@ -125,7 +125,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobComponent
             CurrentJobWaypointsModel = new CurrentJobWaypoints.CurrentJobWaypointsModel();
             CurrentJobPaymentOptionsModel = new CurrentJobPaymentOptions.CurrentJobPaymentOptionsModel();
             // Cash is the default selection until a booking or the user chooses otherwise.
-            CurrentJobPaymentOptionsModel.SelectedpaymentOption = Core.Models.Enums.PaymentType.Cash;
+            CurrentJobPaymentOptionsModel.SelectedPaymentOption = Core.Models.Enums.PaymentType.Cash;
             CurrentJobCompleteModel = new CurrentJobComplete.CurrentJobCompleteModel();
             CurrentJobFinalOverviewModel = new CurrentJobFinalOverview.CurrentJobFinalOverviewModel();
         }

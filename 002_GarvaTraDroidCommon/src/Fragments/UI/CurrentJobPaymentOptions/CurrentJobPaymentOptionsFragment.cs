@@ -73,20 +73,20 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobPaymentOptions
         }
         void InitView()
         {
-            var btncont = view.FindViewById<Button>(Resource.Id.currentjobpaymentoptions_btn_continue);
-            btncont.Click += (object sender, EventArgs e) =>
+            var btnContinue = view.FindViewById<Button>(Resource.Id.currentjobpaymentoptions_btn_continue);
+            btnContinue.Click += (object sender, EventArgs e) =>
             {
                 MoveNext();
             };
 
-            var rdgrp = view.FindViewById<RadioGroup>(Resource.Id.currentjobpaymentoptions_radiogroup);
-            rdgrp.CheckedChange += (object sender, RadioGroup.CheckedChangeEventArgs e) =>
+            var radioGroup = view.FindViewById<RadioGroup>(Resource.Id.currentjobpaymentoptions_radiogroup);
+            radioGroup.CheckedChange += (object sender, RadioGroup.CheckedChangeEventArgs e) =>
             {
-                SetSelectedPaymentOption(e.CheckedId); ;
+                SetSelectedPaymentOption(e.CheckedId);
             };
             // Applies the group's initial checked id once, so the model matches the layout before
             // any user change.
-            SetSelectedPaymentOption(rdgrp.CheckedRadioButtonId);
+            SetSelectedPaymentOption(radioGroup.CheckedRadioButtonId);
         }
         void ShowProgress()
         {
@@ -103,8 +103,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobPaymentOptions
             {
                 Activity.RunOnUiThread(() =>
                 {
-                    var aRadioButton = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_account_radiobutton);
-                    aRadioButton.Visibility = Model.HasAccount ? ViewStates.Visible : ViewStates.Gone;
+                    var account = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_account_radiobutton);
+                    account.Visibility = Model.HasAccount ? ViewStates.Visible : ViewStates.Gone;
                     var card = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_card_radiobutton);
                     card.Visibility = Model.HasCard ? ViewStates.Visible : ViewStates.Gone;
                     var cash = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_cash_radiobutton);
@@ -112,23 +112,23 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobPaymentOptions
 
                     if (Model.CabBookingResponse != null)
                     {
-                        var rdgrp = view.FindViewById<RadioGroup>(Resource.Id.currentjobpaymentoptions_radiogroup);
+                        var radioGroup = view.FindViewById<RadioGroup>(Resource.Id.currentjobpaymentoptions_radiogroup);
                         // The booking's own payment type sets the selection each time this refresh
                         // runs, overriding an earlier choice by the user.
                         if (Model.CabBookingResponse.CabBookingRequest.PaymentType == PaymentType.Account)
                         {
                             SetSelectedPaymentOption(Resource.Id.currentjobpaymentoptions_account_radiobutton);
-                            rdgrp.Check(Resource.Id.currentjobpaymentoptions_account_radiobutton);
+                            radioGroup.Check(Resource.Id.currentjobpaymentoptions_account_radiobutton);
                         }
                         if (Model.CabBookingResponse.CabBookingRequest.PaymentType == PaymentType.Card)
                         {
                             SetSelectedPaymentOption(Resource.Id.currentjobpaymentoptions_card_radiobutton);
-                            rdgrp.Check(Resource.Id.currentjobpaymentoptions_card_radiobutton);
+                            radioGroup.Check(Resource.Id.currentjobpaymentoptions_card_radiobutton);
                         }
                         if (Model.CabBookingResponse.CabBookingRequest.PaymentType == PaymentType.Cash)
                         {
                             SetSelectedPaymentOption(Resource.Id.currentjobpaymentoptions_cash_radiobutton);
-                            rdgrp.Check(Resource.Id.currentjobpaymentoptions_cash_radiobutton);
+                            radioGroup.Check(Resource.Id.currentjobpaymentoptions_cash_radiobutton);
                         }
                     }
                 });
@@ -154,19 +154,19 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobPaymentOptions
             // Visibility is reapplied here as well because this also runs from the checked-change
             // handler, outside UpdateView.
             card.Visibility = Model.HasCard ? ViewStates.Visible : ViewStates.Gone;
-            var aRadioButton = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_account_radiobutton);
-            aRadioButton.Visibility = Model.HasAccount ? ViewStates.Visible : ViewStates.Gone;
+            var account = view.FindViewById<AppCompatRadioButton>(Resource.Id.currentjobpaymentoptions_account_radiobutton);
+            account.Visibility = Model.HasAccount ? ViewStates.Visible : ViewStates.Gone;
             if (cash.Id == selectedid)
             {
-                Model.SelectedpaymentOption = PaymentType.Cash;
+                Model.SelectedPaymentOption = PaymentType.Cash;
             }
             if (card.Id == selectedid)
             {
-                Model.SelectedpaymentOption = PaymentType.Card;
+                Model.SelectedPaymentOption = PaymentType.Card;
             }
-            if (aRadioButton.Id == selectedid)
+            if (account.Id == selectedid)
             {
-                Model.SelectedpaymentOption = PaymentType.Account;
+                Model.SelectedPaymentOption = PaymentType.Account;
             }
         }
     }

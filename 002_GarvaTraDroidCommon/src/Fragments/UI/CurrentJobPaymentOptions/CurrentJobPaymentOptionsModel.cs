@@ -30,7 +30,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.CurrentJobPaymentOptions
 
         public List<PaymentType> PaymentTypes { get; set; }
 
-        public PaymentType SelectedpaymentOption { get; set; }
+        public PaymentType SelectedPaymentOption { get; set; }
 
         public bool HasAccount
         {

@@ -28,7 +28,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
         /// Minutes. A chosen time closer than this to now is treated as too soon for a later
         /// booking.
         /// </summary>
-        const int immediateTollerance = 60;
+        const int immediateTolerance = 60;
 
         View view;
         DateTime defaultDate;
@@ -74,7 +74,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
                     defaultDate = DateTime.Now.AddMinutes(65);
                     // DatePickerDialog takes a zero-based month, hence Month - 1. For example,
                     // March (3) is passed as 2.
-                    var dp = new DatePickerDialog(Activity, HandleDateSet, 
+                    var datePicker = new DatePickerDialog(Activity, HandleDateSet, 
                         defaultDate.Year, defaultDate.Month - 1, 
                         defaultDate.Day)
                     {
@@ -85,7 +85,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
                         MinDate = (long)(defaultDate.AddHours(-3) - new DateTime(1970, 1, 1)).TotalMilliseconds,
                     }
                     };
-                    dp.Show();
+                    datePicker.Show();
                 };
             }
 
@@ -162,7 +162,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
 
         private bool CheckImmediateTime(DateTime dateTime)
         {
-            return (dateTime - DateTime.Now).TotalMinutes < immediateTollerance;
+            return (dateTime - DateTime.Now).TotalMinutes < immediateTolerance;
         }
 
         public override void UpdateOnPageSelected()
@@ -202,8 +202,8 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
                 Model.SelectedValue = e.Date;
                 UpdateUI();
                 // The time picker opens at the default time, not at the time last chosen.
-                var dp = new TimePickerDialog(Activity, HandleTimeSet, defaultDate.Hour, defaultDate.Minute, true);
-                dp.Show();
+                var timePicker = new TimePickerDialog(Activity, HandleTimeSet, defaultDate.Hour, defaultDate.Minute, true);
+                timePicker.Show();
             }
         }
 
