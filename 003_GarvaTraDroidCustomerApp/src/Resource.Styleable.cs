@@ -1,5 +1,5 @@
 #pragma warning disable 1591
-// The Styleable arrays that Resource.3.Designer.cs fills and Resource.cs hands to the library.
+// The Styleable arrays that Resource.Styleable.Designer.cs fills and Resource.cs hands to the library.
 
 namespace GarvaTra.Droid.CustomerApp
 {
