@@ -35,9 +35,9 @@ namespace GarvaTra.Droid.Common.Services
             if (this.locationRequest == null)
             {
                 this.locationRequest = LocationRequest.Create();
-                // The interval is in milliseconds, so 10000 means about one update every ten
-                // seconds; no priority is set, so the request keeps its default priority.
-                this.locationRequest.SetInterval(10000);
+                // The driver interval is in milliseconds, about one update every ten seconds; no
+                // priority is set, so the request keeps its default priority.
+                this.locationRequest.SetInterval(GarvaTra.Core.Constants.AppConstants.DriverLocationUpdateInterval);
 
                 var builder = new GoogleApiClient.Builder(Application.Context);
                 this.googleApiClient = builder.AddApi(LocationServices.Api)
