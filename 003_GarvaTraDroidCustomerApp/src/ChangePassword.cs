@@ -8,6 +8,7 @@ using GarvaTra.Droid.CustomerApp.Bases;
 using GarvaTra.Core.Models;
 using GarvaTra.Core.Services;
 using TinyIoC;
+using GarvaTra.Core.Constants;
 using RegisterBindingModel = GarvaTra.Core.Models.AccountBindingModels.RegisterBindingModel;
 
 namespace GarvaTra.Droid.CustomerApp
@@ -26,7 +27,7 @@ namespace GarvaTra.Droid.CustomerApp
 
 			this.Window.SetSoftInputMode (SoftInput.StateAlwaysHidden);
 
-			var ras = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
+			var remoteAuthService = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
 
 			var submitButton = FindViewById<Button>(Resource.Id.submitChangePasswordButton);
 			submitButton.Click += (sender, e) => {
@@ -35,7 +36,7 @@ namespace GarvaTra.Droid.CustomerApp
 				// newPassword fields that UpdatePassword sends.
 				if (passwordValid())
 				{
-					ras.UpdatePassword(oldPassword, newPassword).ContinueWith(task =>  {
+					remoteAuthService.UpdatePassword(oldPassword, newPassword).ContinueWith(task =>  {
 						// A false result or a failed request means the password is unchanged, and the
 						// screen stays open so the user can retry.
 						if(!task.IsFaulted && task.Result)
@@ -59,13 +60,13 @@ namespace GarvaTra.Droid.CustomerApp
 
 		private bool passwordValid()
 		{
-			var newP = FindViewById<EditText> (Resource.Id.newPasswordText);
-			var rep = FindViewById<EditText> (Resource.Id.repeatNewPasswordText);
+			var newPasswordText = FindViewById<EditText> (Resource.Id.newPasswordText);
+			var repeatPasswordText = FindViewById<EditText> (Resource.Id.repeatNewPasswordText);
 
 			// Both checks are needed: the repeat must match exactly, and the new password needs at
 			// least 6 characters, so "abcde" is rejected.
-			var valid = newP.Text == rep.Text;
-			var longEnough = newP.Text.Length >= 6;
+			var valid = newPasswordText.Text == repeatPasswordText.Text;
+			var longEnough = newPasswordText.Text.Length >= AppConstants.PasswordLengthCustomer;
 
 			return valid && longEnough;
 
@@ -74,17 +75,17 @@ namespace GarvaTra.Droid.CustomerApp
 		private RegisterBindingModel GetRegDetailsFromForm()
 		{
 
-			var driverDetailsObject = new RegisterBindingModel ();
+			var registerBindingModel = new RegisterBindingModel ();
 
 			var current = FindViewById<EditText> (Resource.Id.currentPasswordText);
-			var rep = FindViewById<EditText> (Resource.Id.repeatNewPasswordText);
+			var repeatPasswordText = FindViewById<EditText> (Resource.Id.repeatNewPasswordText);
 
 			oldPassword = current.Text;
 			// Taking the repeated field is equivalent only because passwordValid has already
 			// required it to equal the new-password field.
-			newPassword = rep.Text;
+			newPassword = repeatPasswordText.Text;
 
-			return driverDetailsObject;
+			return registerBindingModel;
 		}
 
 }

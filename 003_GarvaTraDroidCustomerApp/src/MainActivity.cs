@@ -10,6 +10,7 @@ using GarvaTra.Core.Events.Customer;
 using GarvaTra.Core.Models;
 using GarvaTra.Droid.Common.Fragments.UI.JobBooking;
 using GarvaTra.Droid.CustomerApp.Bases;
+using GarvaTra.Droid.CustomerApp.Events;
 using GarvaTra.Droid.CustomerApp.Fragments;
 using GarvaTra.Droid.CustomerApp.Receivers;
 using GarvaTra.Droid.CustomerApp.Utils;
@@ -17,6 +18,7 @@ using Newtonsoft.Json;
 using System.Diagnostics;
 using Android.Content.PM;
 using Android.Content;
+using GarvaTra.Droid.Common.Receivers;
 using GarvaTra.Droid.Common.Receivers.Passenger;
 using TinyIoC;
 using GarvaTra.Core.Services;
@@ -120,7 +122,7 @@ namespace GarvaTra.Droid.CustomerApp
             if (JobAcceptedReceiver == null)
             {
                 JobAcceptedReceiver = new JobAcceptedReceiver();
-                jobAcceptedIntentFilter = new IntentFilter("com.norveza.cabgocustomer.JobAccepted");
+                jobAcceptedIntentFilter = new IntentFilter(PasengerRecieverTypes.JobAccepted);
                 jobAcceptedIntentFilter.Priority = 300;
                 JobAcceptedReceiver.OnJobAccepted += (sender, e) => { HandleJobAccepted(e); };
 
@@ -160,9 +162,9 @@ namespace GarvaTra.Droid.CustomerApp
             Toolbar = (Android.Support.V7.Widget.Toolbar)FindViewById(Resource.Id.toolbar);
 		    SetSupportActionBar(Toolbar);
 
-            var ab = SupportActionBar;
-			ab.SetHomeAsUpIndicator(GarvaTra.Droid.CustomerApp.Resource.Drawable.ic_menu_40);
-			ab.SetDisplayHomeAsUpEnabled(true);
+            var actionBar = SupportActionBar;
+			actionBar.SetHomeAsUpIndicator(GarvaTra.Droid.CustomerApp.Resource.Drawable.ic_menu_40);
+			actionBar.SetDisplayHomeAsUpEnabled(true);
 
             FindViewById<TextView>(Resource.Id.toolbar_title).Text = "The Title!!";
 		}
@@ -256,7 +258,7 @@ namespace GarvaTra.Droid.CustomerApp
 		{
 			//Setup navigation receiver for communication between notifications and activity
 			NavigationReceiver = new NavigationReceiver();
-			RegisterReceiver(NavigationReceiver, new IntentFilter("com.norveza.cabgocustomer.NavigationReceiver"));
+			RegisterReceiver(NavigationReceiver, new IntentFilter(PasengerRecieverTypes.Navigation));
 		    NavigationReceiver.OnNavigation += (sender, e) =>
 		    {
                 if (e.CancelBookingNotice != null)
@@ -280,7 +282,7 @@ namespace GarvaTra.Droid.CustomerApp
             //Receiver for job timeout
             InitJobTimeOutReceiver();
             RegisterReceiver(JobTimeOutReceiver,
-                new IntentFilter("com.norveza.cabgocustomer.JobTimeOut"));
+                new IntentFilter(PasengerRecieverTypes.JobTimeOut));
 
             //Payment taken receiver
             PaymentTakenReceiver = new PaymentTakenReceiver();
@@ -290,24 +292,24 @@ namespace GarvaTra.Droid.CustomerApp
                 {
                     Toast.MakeText(this, "Payment Received", ToastLength.Short).Show();
                 });
-                Intent intent2 =
-                    new Intent("com.norveza.cabgocustomer.NavigationReceiver");
-                intent2.PutExtra("navItemId", 10020);
+                Intent navigationIntent =
+                    new Intent(PasengerRecieverTypes.Navigation);
+                navigationIntent.PutExtra("navItemId", (int)NavItems.PaymentTaken);
 
                 //If extra data is available, attach it to the intent
-                var cabBookingResponseString = JsonConvert.SerializeObject((CabBookingResponse)e.CabBookingResponse);
+                var cabBookingResponseString = JsonConvert.SerializeObject(e.CabBookingResponse);
                 if (!string.IsNullOrEmpty(cabBookingResponseString))
-                    intent2.PutExtra("cabBookingResponse", cabBookingResponseString);
+                    navigationIntent.PutExtra("cabBookingResponse", cabBookingResponseString);
 
-               SendBroadcast(intent2);
+               SendBroadcast(navigationIntent);
             };
             RegisterReceiver(PaymentTakenReceiver,
-                new IntentFilter("com.norveza.cabgocustomer.PaymentTaken"));
+                new IntentFilter(PasengerRecieverTypes.PaymentTaken));
 
             
             BookAgainReceiver = new BookAgainReceiver();
             BookAgainReceiver.OnBookAgain += async (sender, e) => { await HandleBookAgain(e); } ;
-            RegisterReceiver(BookAgainReceiver, new IntentFilter("com.norveza.cabgocustomer.BookAgain"));
+            RegisterReceiver(BookAgainReceiver, new IntentFilter(PasengerRecieverTypes.BookAgain));
         }
 
         private async Task HandleBookAgain(string bookingId)
@@ -335,7 +337,7 @@ namespace GarvaTra.Droid.CustomerApp
 
 	    private void OpenNavReceiver(int navItemId)
 	    {
-	        if (navItemId == 10010)
+	        if (navItemId == (int)NavItems.Bookings)
 	        {
 	            OpenCancellationFragment();
 	        }

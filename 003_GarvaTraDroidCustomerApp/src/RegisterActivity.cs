@@ -17,6 +17,7 @@ using static GarvaTra.Core.Models.AccountBindingModels;
 using GarvaTra.Core.Models;
 using Android.Support.V7.App;
 using Android.Content.PM;
+using GarvaTra.Core.Constants;
 
 namespace GarvaTra.Droid.CustomerApp
 {
@@ -36,7 +37,7 @@ namespace GarvaTra.Droid.CustomerApp
         private string homePostCode;
         private string customerPassword;
         private string customerConfPass;
-        private string referal;
+        private string referral;
         private Button btnConfirmRegister;
 
         protected override void OnCreate(Bundle bundle)
@@ -81,7 +82,7 @@ namespace GarvaTra.Droid.CustomerApp
                 {
                     // e.Position indexes the list captured when the handler was attached, so the
                     // adapter must be built from that same list to keep positions aligned.
-                    referal = charities[e.Position];
+                    referral = charities[e.Position];
                 });
 
                 RunOnUiThread(() =>
@@ -112,7 +113,7 @@ namespace GarvaTra.Droid.CustomerApp
                 var remoteAuthService = TinyIoC.TinyIoCContainer.Current.Resolve<RemoteAuthService>();
                 try
                 {
-                    RegisterResponse result = await remoteAuthService.RegisterPassenger(name, email, homeStreet, homeTown, homePostCode, mobile, customerPassword,referal);
+                    RegisterResponse result = await remoteAuthService.RegisterPassenger(name, email, homeStreet, homeTown, homePostCode, mobile, customerPassword,referral);
                     progress.Dismiss();
                     // On success the dialog stays until the alert is acknowledged. The login
                     // screen then gets the e-mail as the "regEmail" extra, and NoHistory keeps
@@ -121,9 +122,9 @@ namespace GarvaTra.Droid.CustomerApp
                     {						
 						GarvaTra.Droid.CustomerApp.Utils.Dialogs.ShowStandardAlertModal(this, "Registration Successful", "You may now log in with your registration details.", () =>
 						{
-							Intent mActivity = new Intent (this, typeof(LoginActivity));
-							mActivity.PutExtra ("regEmail", regModel.Email);
-                            StartActivity(mActivity);
+							Intent loginIntent = new Intent (this, typeof(LoginActivity));
+							loginIntent.PutExtra ("regEmail", regModel.Email);
+                            StartActivity(loginIntent);
 	                    });	
                     }
                     else
@@ -160,7 +161,7 @@ namespace GarvaTra.Droid.CustomerApp
                 return false;
             }
             // The check rejects fewer than 6 characters, while the message asks for 8.
-            if (string.IsNullOrEmpty(customerPassword) || customerPassword.Length < 6)
+            if (string.IsNullOrEmpty(customerPassword) || customerPassword.Length < AppConstants.PasswordLengthCustomer)
             {
                 GarvaTra.Droid.CustomerApp.Utils.Dialogs.ShowStandardAlertModal(this, "Password too short: ", "Please ensure your password is at least 8 characters in length.",null);
                 return false;
@@ -219,12 +220,12 @@ namespace GarvaTra.Droid.CustomerApp
             customerPassword = FindViewById<TextView>(Resource.Id.etRegPassword).Text;
             customerConfPass = FindViewById<TextView>(Resource.Id.etConfirmPassword).Text;
             btnConfirmRegister = FindViewById<Button>(Resource.Id.btnConfirmRegister);
-            var mrefer = FindViewById<Spinner>(Resource.Id.ddlReferrals);
-            var mEditText = FindViewById<EditText>(Resource.Id.etRef);
+            var mRefDropDown = FindViewById<Spinner>(Resource.Id.ddlReferrals);
+            var mRefEditText = FindViewById<EditText>(Resource.Id.etRef);
             // Typed referral text wins over the spinner. With an empty text box and no spinner
             // selection, no referral is sent.
-            referal = (!string.IsNullOrEmpty(mEditText.Text)) ? mEditText.Text : (mrefer.SelectedItem != null ? mrefer.SelectedItem.ToString() : "");
-            mDetails.ReferralNumber = referal;
+            referral = (!string.IsNullOrEmpty(mRefEditText.Text)) ? mRefEditText.Text : (mRefDropDown.SelectedItem != null ? mRefDropDown.SelectedItem.ToString() : "");
+            mDetails.ReferralNumber = referral;
             mDetails.Name = name;
             mDetails.MobileNumber = mobile;
             mDetails.HomeStreet = homeStreet;

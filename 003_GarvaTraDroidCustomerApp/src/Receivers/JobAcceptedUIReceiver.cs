@@ -11,13 +11,14 @@ using Android.Util;
 
 using GarvaTra.Core.Events.Customer;
 using GarvaTra.Core.Models;
+using GarvaTra.Droid.Common.Receivers;
 
 using Newtonsoft.Json;
 
 namespace GarvaTra.Droid.CustomerApp.Receivers
 {
 	[BroadcastReceiver (Exported = false)]
-	[IntentFilter (new[] { "com.norveza.cabgocustomer.JobAccepted" }, Priority = 200)]
+	[IntentFilter (new[] { PasengerRecieverTypes.JobAccepted }, Priority = 200)]
 	public class JobAcceptedUIReceiver : BroadcastReceiver
 	{
 		public event EventHandler<JobAcceptedEventArgs> OnJobAccepted;

@@ -5,11 +5,12 @@ using Newtonsoft.Json;
 using GarvaTra.Core.Models;
 using GarvaTra.Core.Events;
 using System;
+using GarvaTra.Droid.Common.Receivers;
 
 namespace GarvaTra.Droid.CustomerApp.Receivers
 {
 	[BroadcastReceiver(Exported = false)]
-	[IntentFilter(new[] { "com.norveza.CustomerApp.ServiceTermination" })]
+	[IntentFilter(new[] { PasengerRecieverTypes.ServiceTermination })]
 	public class ServiceTerminationReceiver : BroadcastReceiver
 	{
         public static event EventHandler<bool> OnTerminateService;
@@ -83,7 +84,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
 
 
     [BroadcastReceiver(Exported = false)]
-    [IntentFilter(new [] { "com.norveza.cabgocustomer.JobTimeOut" }, Priority = 300)]
+    [IntentFilter(new [] { PasengerRecieverTypes.JobTimeOut }, Priority = 300)]
     public class JobTimeOutReceiver : BroadcastReceiver
     {
         public event EventHandler<JobOfferTimeoutEventArgs> OnJobTimeOut;
@@ -139,7 +140,7 @@ namespace GarvaTra.Droid.CustomerApp.Receivers
     }
 
     [BroadcastReceiver(Exported = false)]
-    [IntentFilter(new[] { "com.norveza.cabgocustomer.JobAccepted" }, Priority = 100)]
+    [IntentFilter(new[] { PasengerRecieverTypes.JobAccepted }, Priority = 100)]
     public class JobAcceptedNotificationReceiver : BroadcastReceiver
     {
         public event EventHandler<JobAcceptedEventArgs> OnJobAccepted;

@@ -9,6 +9,7 @@ using Android.Locations;
 using Android.Gms.Location;
 using Android.Gms.Common.Apis;
 using Android.Support.V4.Content;
+using GarvaTra.Core.Constants;
 
 namespace GarvaTra.Droid.CustomerApp.Services
 {
@@ -29,8 +30,8 @@ namespace GarvaTra.Droid.CustomerApp.Services
             // Requests a fix every 5 seconds at high accuracy; the fastest interval equals the
             // interval, so updates come no more often than every 5 s.
             locationRequest = LocationRequest.Create();
-            locationRequest.SetInterval(5000);
-            locationRequest.SetFastestInterval(5000);
+            locationRequest.SetInterval(AppConstants.CustomerLocationUpdateInterval);
+            locationRequest.SetFastestInterval(AppConstants.CustomerLocationUpdateFastestInterval);
             locationRequest.SetPriority(LocationRequest.PriorityHighAccuracy);
         }
 
@@ -64,7 +65,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
             return null;
         }
 
-        public void OnConnected(Bundle p0)
+        public void OnConnected(Bundle connectionHint)
         {
             LocationServices.FusedLocationApi.RequestLocationUpdates(googleApiClient, locationRequest, this);
         }
@@ -88,9 +89,6 @@ namespace GarvaTra.Droid.CustomerApp.Services
         // Location object.
         public void OnLocationChanged(Location location)
         {
-            var lat = location.Latitude;
-            var lng = location.Longitude;
-            
             AppGarvaTra.Current.EventAggregator.Raise(new GarvaTraLocationChangedEventArgs(){Location = location});
         }
 

@@ -7,6 +7,7 @@ using Android.OS;
 using Android.Runtime;
 using GarvaTra.Core;
 using GarvaTra.Core.Models;
+using GarvaTra.Droid.Common.Receivers;
 using GarvaTra.Droid.CustomerApp.Utils;
 using GarvaTra.Droid.CustomerApp.Events;
 
@@ -31,7 +32,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
                 // booking or cancel payload is, or ToString throws.
                 var type = data.GetSerializable("type");
                 var bookingResponse = GetCabBookingResponseData(data);
-                var cancelNotfication = GetCancelBookingNoticeResponseData(data);
+                var cancelNotification = GetCancelBookingNoticeResponseData(data);
 
                 // A booking response takes precedence: if both payloads are present, the cancel
                 // notice is ignored.
@@ -52,11 +53,11 @@ namespace GarvaTra.Droid.CustomerApp.Services
                     message = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
                     StoreMessageJson(message);
                 }
-                else if(cancelNotfication != null)
+                else if(cancelNotification != null)
                 {
                     switch (type.ToString())
                     {
-                        case ("CustomerJobCancelled"):      { BroadcastJobCancelled(cancelNotfication); break; }                        
+                        case ("CustomerJobCancelled"):      { BroadcastJobCancelled(cancelNotification); break; }                        
                     }
                 }
                 else
@@ -88,7 +89,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
 
         void BroadcastPaymentTaken(CabBookingResponse cabBookingResponse)
         {
-            var intent = new Intent("com.norveza.cabgocustomer.PaymentTaken");
+            var intent = new Intent(PasengerRecieverTypes.PaymentTaken);
             intent.PutExtra("cabBookingResponse", Newtonsoft.Json.JsonConvert.SerializeObject(cabBookingResponse));
             SendBroadcast(intent);
             // Payment or timeout ends the booking, so no request remains open.
@@ -96,14 +97,14 @@ namespace GarvaTra.Droid.CustomerApp.Services
         }
         void BroadcastJobTimeOut(CabBookingResponse cabBookingResponse)
         {
-            var intent = new Intent("com.norveza.cabgocustomer.JobTimeOut");
+            var intent = new Intent(PasengerRecieverTypes.JobTimeOut);
             intent.PutExtra("cabBookingResponse", Newtonsoft.Json.JsonConvert.SerializeObject(cabBookingResponse));
             SendBroadcast(intent);
             SetStatusOpenRequest(false);
         }
         void BroadcastJobAccepted(CabBookingResponse cabBookingResponse)
         {
-            var intent = new Intent("com.norveza.cabgocustomer.JobAccepted");
+            var intent = new Intent(PasengerRecieverTypes.JobAccepted);
             intent.PutExtra("cabBookingResponse", Newtonsoft.Json.JsonConvert.SerializeObject(cabBookingResponse));
             // Ordered broadcast so a higher-priority receiver can consume the acceptance before
             // others see it.
@@ -115,7 +116,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
         {
             // Tells the navigation receiver to switch to the Bookings screen, carrying the cancel
             // notice as JSON.
-            var intent = new Intent("com.norveza.cabgocustomer.NavigationReceiver");
+            var intent = new Intent(PasengerRecieverTypes.Navigation);
             intent.PutExtra("navItemId", (int)NavItems.Bookings);
             intent.PutExtra("cancelBookingNotice", Newtonsoft.Json.JsonConvert.SerializeObject(cancelBookingNotice));
             SendBroadcast(intent);
@@ -142,14 +143,14 @@ namespace GarvaTra.Droid.CustomerApp.Services
 
         CancelBookingNotice GetCancelBookingNoticeResponseData(Bundle data)
         {
-            CancelBookingNotice cancelBookingNotificationReponse = null;
+            CancelBookingNotice cancelBookingNotice = null;
             var cancelBookingNoticeJson = data.GetSerializable("cancelBookingNotice");
             if (cancelBookingNoticeJson != null)
             {
-                cancelBookingNotificationReponse = Newtonsoft.Json.JsonConvert.DeserializeObject<CancelBookingNotice>(cancelBookingNoticeJson.ToString());
+                cancelBookingNotice = Newtonsoft.Json.JsonConvert.DeserializeObject<CancelBookingNotice>(cancelBookingNoticeJson.ToString());
             }
 
-            return cancelBookingNotificationReponse;
+            return cancelBookingNotice;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
                     registrationBroadcastReceiver = new RegBroadcastReceiver();
                     registrationBroadcastReceiver.Receive += (object sender, RegBroadcastReceiverEventArgs e) =>
                     {
-                        var sentToken = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences((Context)sender).GetBoolean("sentTokenToServer", false);
+                        var sentToken = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences((Context)sender).GetBoolean(PreferenceKeys.SENT_TOKEN_TO_SERVER, false);
                     };
                 }
 
@@ -50,7 +50,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
                 Android.Support.V7.App.AlertDialog.Builder builder = new Android.Support.V7.App.AlertDialog.Builder(context);
                 builder.SetTitle("GarvaTra Application Requirements");
                 builder.SetMessage("This app requires Google Play Services. Please install Google Play Services and re-launch GarvaTra.");
-                builder.SetPositiveButton("Ok", (about, args) =>
+                builder.SetPositiveButton("Ok", (sender, args) =>
                 {
                     Android.Widget.Toast.MakeText(context, "TODO: Close app", Android.Widget.ToastLength.Short).Show();
                 });

@@ -36,7 +36,7 @@ namespace GarvaTra.Droid.CustomerApp.Services
             // Register the BroadcastReceiver for successful notification registration, once: an
             // earlier intent's registration is removed first.
             LocalBroadcastManager.GetInstance(this).UnregisterReceiver(IIDRegistrationHelper.registrationBroadcastReceiver);
-            LocalBroadcastManager.GetInstance(this).RegisterReceiver(IIDRegistrationHelper.registrationBroadcastReceiver, new IntentFilter("registrationComplete"));
+            LocalBroadcastManager.GetInstance(this).RegisterReceiver(IIDRegistrationHelper.registrationBroadcastReceiver, new IntentFilter(PreferenceKeys.REGISTRATION_COMPLETE));
 
             try
             {
@@ -58,11 +58,11 @@ namespace GarvaTra.Droid.CustomerApp.Services
                 Android.Util.Log.Debug("RegistrationIntentService", "Failed to get a registration token");
                 // Records the failure and returns early, so no "registrationComplete" broadcast is
                 // sent.
-                sharedPreferences.Edit().PutBoolean("sentTokenToServer", false).Apply();
+                sharedPreferences.Edit().PutBoolean(PreferenceKeys.SENT_TOKEN_TO_SERVER, false).Apply();
                 return;
             }
             // Notify UI that registration has completed, so the progress indicator can be hidden.
-            var registrationComplete = new Intent("registrationComplete");
+            var registrationComplete = new Intent(PreferenceKeys.REGISTRATION_COMPLETE);
             LocalBroadcastManager.GetInstance(Application.Context).SendBroadcast(registrationComplete); 
         }
 
@@ -74,22 +74,22 @@ namespace GarvaTra.Droid.CustomerApp.Services
         {            
             var instID = instanceID.Id;
 
-            GarvaTraPreferencesService _preferences = TinyIoCContainer.Current.Resolve<GarvaTraPreferencesService>();            
-            _preferences.InstanceIdKey = instID;
-            _preferences.GCMRegId = gcmToken;
+            GarvaTraPreferencesService preferences = TinyIoCContainer.Current.Resolve<GarvaTraPreferencesService>();            
+            preferences.InstanceIdKey = instID;
+            preferences.GCMRegId = gcmToken;
             
-            var _driverService = TinyIoCContainer.Current.Resolve<DriverService>();
+            var driverService = TinyIoCContainer.Current.Resolve<DriverService>();
             
-            if (!string.IsNullOrEmpty(_preferences.AuthToken))
+            if (!string.IsNullOrEmpty(preferences.AuthToken))
             {
-                _driverService.RegisterNotificationsToken(gcmToken, SourceApp.Passenger, MessageType.IIDGCMS, instID)
+                driverService.RegisterNotificationsToken(gcmToken, SourceApp.Passenger, MessageType.IIDGCMS, instID)
                     .ContinueWith(task =>
                     {
                         // Faulted or cancelled uploads leave GCMRegIdSentToServer unchanged and
                         // are only logged; nothing retries here.
                         if (task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                         {
-                            _preferences.GCMRegIdSentToServer = true;
+                            preferences.GCMRegIdSentToServer = true;
                             Android.Util.Log.Debug("GCM Registered.", "The device has been Registered.");
                         }
                         else

@@ -143,7 +143,7 @@ namespace GarvaTra.Droid.CustomerApp.Services.LocalBound
 
 		public void StartTerminationAlarm()
 		{
-			SetTerminationAlarm(Application.BaseContext, 360);
+			SetTerminationAlarm(Application.BaseContext, GarvaTra.Core.Constants.AppConstants.SignalRServiceCustomerTerminationTimeSecs);
 			// The handler goes on the static event once, so TerminateService runs once however
 			// often the alarm is set.
 			if (!terminationHandlerAdded)
