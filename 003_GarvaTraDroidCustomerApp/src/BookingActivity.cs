@@ -132,8 +132,8 @@ namespace GarvaTra.Droid.CustomerApp
                         }
                         else
                         {
-                            var mintent = new Intent(this, typeof(BookingConfirmationActivity));
-                            var pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, 0, mintent, PendingIntentFlags.UpdateCurrent);
+                            var confirmationIntent = new Intent(this, typeof(BookingConfirmationActivity));
+                            var pendingIntent = PendingIntent.GetActivity(Android.App.Application.Context, 0, confirmationIntent, PendingIntentFlags.UpdateCurrent);
                             Dialogs.SendLocalNotification(this, "GarvaTra Alert", string.Format("Your cab is on its way! Your drivers name is {0}",e.CabBookingResponse.ProfileDriverInfoResponse.FirstName), pendingIntent);
                         }
                         lastBookingAccepted = e.CabBookingResponse.CabBookingRequest.BookingIdGuid;
@@ -147,11 +147,11 @@ namespace GarvaTra.Droid.CustomerApp
         private bool AppIsCurrentlyRunning()
         {
 
-            var amg = (ActivityManager)this.ApplicationContext.GetSystemService(Context.ActivityService);
+            var activityManager = (ActivityManager)this.ApplicationContext.GetSystemService(Context.ActivityService);
             // Reads only the single top task. An empty task list would throw when indexing.
-            var name = amg.GetRunningTasks(1)[0].TopActivity.PackageName.ToLower();
+            var topPackageName = activityManager.GetRunningTasks(1)[0].TopActivity.PackageName.ToLower();
             var packageName = this.ApplicationContext.PackageName.ToLower();
-            return name == packageName;
+            return topPackageName == packageName;
 
         }
         private void DeRegisterEvents()
@@ -168,8 +168,6 @@ namespace GarvaTra.Droid.CustomerApp
         /// </summary>
         private void HandleJobAccepted(JobAcceptedEventArgs e)
         {            
-                var bookingStatus = e.CabBookingResponse.BookingResponseStatus;
-
                 this.RunOnUiThread(() =>
                 {
                     DismissBookingProgress();

@@ -124,8 +124,7 @@ namespace GarvaTra.Droid.CustomerApp
                     // is serialised into it before cancelling.
                     if(result != null && result.CabBookingResponseJson == null)
                     {
-                        var t = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
-                        result.CabBookingResponseJson = t;
+                        result.CabBookingResponseJson = Newtonsoft.Json.JsonConvert.SerializeObject(bookingResponse);
                     }
 
                     cancelled = result != null && await bookingService.CancelBooking(result, txtReason.Text);

@@ -16,7 +16,7 @@ namespace GarvaTra.Droid.CustomerApp
 	[Activity(Label = "EditProfile", Theme="@style/OrangeActionBarTheme")]
 	public class EditProfile : ActionBarActivityBase
 	{
-		RemoteAuthService ras;
+		RemoteAuthService remoteAuthService;
 		protected override void OnCreate(Bundle bundle)
 		{
 			base.OnCreate(bundle);
@@ -26,12 +26,12 @@ namespace GarvaTra.Droid.CustomerApp
 
 			this.Window.SetSoftInputMode (SoftInput.StateAlwaysHidden);
 
-			ras = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
+			remoteAuthService = TinyIoCContainer.Current.Resolve<RemoteAuthService>();
 
 			// The continuation runs on a thread-pool thread, so PutRegDetailsInForm marshals the
 			// field writes back to the UI thread. A failed profile request closes the screen, so an
 			// empty form is never sent.
-			ras.GetProfile().ContinueWith(task => {
+			remoteAuthService.GetProfile().ContinueWith(task => {
 				if (task.IsFaulted)
 				{
 					RunOnUiThread(() => {
@@ -48,7 +48,7 @@ namespace GarvaTra.Droid.CustomerApp
 			submitButton.Click += (sender, e) => {
 				var registerBindingModel = GetRegDetailsFromForm(); 
 
-				ras.UpdateProfile(registerBindingModel).ContinueWith (task => {
+				remoteAuthService.UpdateProfile(registerBindingModel).ContinueWith (task => {
 					// Toast and Finish must run on the UI thread, and the continuation does not.
 					// A failed update keeps the screen open with the edits.
 					RunOnUiThread(() => {
@@ -94,7 +94,6 @@ namespace GarvaTra.Droid.CustomerApp
 		private void PutRegDetailsInForm(RegisterBindingModel model)
 		{
 			RunOnUiThread (() => {
-				var registerBindingModel = new RegisterBindingModel() ;
 				FindViewById<EditText> (Resource.Id.fullNameText).Text = model.Name;
 				FindViewById<EditText> (Resource.Id.streetText).Text = model.HomeStreet;
 				FindViewById<EditText> (Resource.Id.townText).Text = model.HomeTown;
@@ -117,16 +116,16 @@ namespace GarvaTra.Droid.CustomerApp
 			var mobileNumber = FindViewById<EditText> (Resource.Id.mobileNumberText);
 
 
-			var driverDetailsObject = new RegisterBindingModel ();
+			var profile = new RegisterBindingModel ();
 
-			driverDetailsObject.Name = fullName.Text;
-			driverDetailsObject.MobileNumber = mobileNumber.Text;
-			driverDetailsObject.HomeStreet = street.Text;
-			driverDetailsObject.HomeTown = town.Text;
-			driverDetailsObject.HomePostcode = postcode.Text;
+			profile.Name = fullName.Text;
+			profile.MobileNumber = mobileNumber.Text;
+			profile.HomeStreet = street.Text;
+			profile.HomeTown = town.Text;
+			profile.HomePostcode = postcode.Text;
 
 
-			return driverDetailsObject;
+			return profile;
 		}
 	}
 }

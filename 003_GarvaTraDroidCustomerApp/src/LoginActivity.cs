@@ -50,7 +50,7 @@ namespace GarvaTra.Droid.CustomerApp
                 // covers starting the call.
                 RemoteAuthService.GetVersionCode().ContinueWith(requiredVersion =>
                 {
-                    if (!hasLatestVersion(requiredVersion))
+                    if (!HasLatestVersion(requiredVersion))
                     {
                         base.RunOnUiThread(new Action(() =>
                             {
@@ -59,9 +59,9 @@ namespace GarvaTra.Droid.CustomerApp
                                     // Opens the store page for this package; FinishAffinity then
                                     // closes every activity in this task, so the user cannot carry
                                     // on with an outdated version.
-                                    Intent Intent = new Intent(Intent.ActionView);
-                                    Intent.SetData(Android.Net.Uri.Parse("market://details?id=" + this.PackageName));
-                                    StartActivity(Intent);
+                                    Intent intent = new Intent(Intent.ActionView);
+                                    intent.SetData(Android.Net.Uri.Parse("market://details?id=" + this.PackageName));
+                                    StartActivity(intent);
 
                                     // terminate app, make it perminant without forcing a crash!
                                     base.FinishAffinity();
@@ -76,15 +76,15 @@ namespace GarvaTra.Droid.CustomerApp
             }
         }
 
-        private bool hasLatestVersion(Task<Core.Models.GarvaTraAPIResponses.AppVersionsResponse> requiredVersion)
+        private bool HasLatestVersion(Task<Core.Models.GarvaTraAPIResponses.AppVersionsResponse> requiredVersion)
         {
             // Result rethrows a failed request as an AggregateException inside the continuation,
             // where nothing observes it.
-            var v = requiredVersion.Result;
+            var versions = requiredVersion.Result;
 
             // Versions compare by VersionCode only; equal or newer counts as current, e.g.
             // installed 12 against required 12 passes.
-            return PackageManager.GetPackageInfo(PackageName, PackageInfoFlags.Configurations).VersionCode >= v.CustomerAppVersion;
+            return PackageManager.GetPackageInfo(PackageName, PackageInfoFlags.Configurations).VersionCode >= versions.CustomerAppVersion;
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
 			_player.Start();
 		}
 
-		public static void SendLocalNotification(Context context, string header, string msg, PendingIntent pintent = null)
+		public static void SendLocalNotification(Context context, string header, string msg, PendingIntent pendingIntent = null)
 		{
 			var icon = BitmapFactory.DecodeResource(context.Resources,Droid.CustomerApp.Resource.Drawable.car_icon_large);
 
@@ -111,8 +111,8 @@ namespace GarvaTra.Droid.CustomerApp.Utils
 				.SetContentText(msg);
 
 			// Without an intent, tapping the notification only clears it, because of auto-cancel.
-			if (pintent != null)
-				builder.SetContentIntent (pintent);
+			if (pendingIntent != null)
+				builder.SetContentIntent (pendingIntent);
 
 			// Get the notification manager:
 			var notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);

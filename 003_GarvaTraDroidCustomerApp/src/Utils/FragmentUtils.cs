@@ -32,7 +32,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                 {
                     using (var fragmentTransaction = fragmentManager.BeginTransaction())
                     {
-                        fragment = (Android.Support.V4.App.Fragment)Activator.CreateInstance<T>();
+                        fragment = Activator.CreateInstance<T>();
                         if (args != null)
                             fragment.Arguments = args;
 
@@ -45,7 +45,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
             }
 
             // Stays null on both no-op paths above; callers must check before use.
-            return (T)(object)fragment;
+            return (T)fragment;
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                 {
                     using (var fragmentTransaction = fragmentManager.BeginTransaction())
                     {
-                        fragment = (Android.Support.V4.App.Fragment)Activator.CreateInstance<T>();
+                        fragment = Activator.CreateInstance<T>();
                         if (args != null)
                             fragment.Arguments = args;
                         fragmentTransaction.Replace(Resource.Id.frm_main, fragment, fragName);
@@ -79,7 +79,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                 }
             }
 
-            return (T)(object)fragment;
+            return (T)fragment;
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                 }
             }
 
-            return (T)(object)frag;
+            return frag;
         }
 
 
@@ -141,7 +141,7 @@ namespace GarvaTra.Droid.CustomerApp.Utils
                 }
             }
 
-            return (T)(object)frag;
+            return frag;
         }
 
         // Pop all entries off of the backstack, e.g. when switching to a new nav item.
