@@ -27,7 +27,7 @@ namespace GarvaTra.Core.Services
 
         #endregion Properties
 
-        #region Con
+        #region Constructor
 
         public DriverService(
             UrlService _urlService,
@@ -39,7 +39,7 @@ namespace GarvaTra.Core.Services
             bookingService = _bookingService;
         }
 
-        #endregion Con
+        #endregion Constructor
 
         #region event handlers
 
