@@ -37,10 +37,10 @@ namespace GarvaTra.Core.Services
             var request = GetRequest("Token");
             request.Method = "POST";
 
-            var userName = WebUtility.UrlEncode(username);
+            var encodedUsername = WebUtility.UrlEncode(username);
             var encodedPassword = WebUtility.UrlEncode(password);
             // Without encoding, an '&' or '=' in the password would break the form fields.
-            var postData = $"username={userName}&password={encodedPassword}&grant_type=password";
+            var postData = $"username={encodedUsername}&password={encodedPassword}&grant_type=password";
 
             var bytes = Encoding.UTF8.GetBytes(postData);
             using (var requestStream = await request.GetRequestStreamAsync())
