@@ -187,7 +187,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
         /// </summary>
         private void HandleDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
         {
-            if (IsDateOlderThan30Days(e.Date))
+            if (IsDateMoreThan30DaysAway(e.Date))
             {
                 Model.Immediately = true;
                 Activity.RunOnUiThread(() =>
@@ -208,11 +208,11 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
         }
 
         /// <summary>
-        /// Despite the name, Duration() makes the check symmetric, so a date more than 30 whole
-        /// days in the past or the future returns true. For example, 30 days and 23 hours gives
+        /// Duration() makes the check symmetric, so a date more than 30 whole days in the past or
+        /// the future returns true. For example, 30 days and 23 hours gives
         /// Days = 30, which passes.
         /// </summary>
-        private bool IsDateOlderThan30Days(DateTime date)
+        private bool IsDateMoreThan30DaysAway(DateTime date)
         {
             var difference = DateTime.Now - date;
             difference = difference.Duration();
@@ -248,7 +248,7 @@ namespace GarvaTra.Droid.Common.Fragments.UI.DateSelection
                 bool isImmediateTime = CheckImmediateTime(Model.SelectedValue);
 
                 bool immediate = !isImmediateTime && !Model.Immediately;
-                bool inRange = !IsDateOlderThan30Days(Model.SelectedValue);
+                bool inRange = !IsDateMoreThan30DaysAway(Model.SelectedValue);
                 bool immediateCheck = (immediate && inRange) || Model.Immediately;
 
                 if (!immediateCheck)
