@@ -85,12 +85,12 @@ namespace GarvaTra.Core.Services
             if (!string.IsNullOrEmpty(data))
             {
                 request.ContentType = "application/json";
-                var d = Encoding.UTF8.GetBytes(data);
+                var bytes = Encoding.UTF8.GetBytes(data);
 
                 try 
                 {
                     using (var stream = await request.GetRequestStreamAsync())
-                        stream.Write(d, 0, d.Length);
+                        stream.Write(bytes, 0, bytes.Length);
                 } 
                 catch (Exception) 
                 {
